@@ -1,0 +1,17 @@
+/*
+ * Turns on visual styles, GDI text rendering and system-aware DPI; Program.Main calls this before
+ * it creates the first form.
+ */
+namespace SmartDoor {
+    using System.Windows.Forms;
+
+    static class ApplicationConfiguration
+    {
+        public static void Initialize()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.SetHighDpiMode(HighDpiMode.SystemAware);
+        }
+    }
+}
