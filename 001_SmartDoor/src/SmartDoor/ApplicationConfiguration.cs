@@ -11,7 +11,7 @@ namespace SmartDoor {
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.SetHighDpiMode(HighDpiMode.SystemAware);
+            // net48 has no Application.SetHighDpiMode; DPI awareness comes from the manifest there.
         }
     }
 }

@@ -16,6 +16,7 @@ using System.Resources;
 using System.Windows.Forms;
 using RalbeLix;
 using WelsaTro;
+using SmartDoor.SQL;
 
 
 namespace SmartDoor
@@ -38,7 +39,6 @@ namespace SmartDoor
         {
             // EPPlus will not open packages until a license context is set, so this runs on Load,
             // before any click can reach the sheet reading.
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
         }
 
         private void btn_import_Click(object sender, EventArgs e)

@@ -255,9 +255,9 @@ namespace SmartDoor.SQL
             TGMTexcel excel = new TGMTexcel(filePath);
             excel.AddSheet("Danh sach");
 
-            string colCCCD = TGMTexcel.Col("G");
-            string colSdt = TGMTexcel.Col("P");
-            string colFullName = TGMTexcel.Col("T");
+            int colCCCD = TGMTexcel.Col("G");
+            int colSdt = TGMTexcel.Col("P");
+            int colFullName = TGMTexcel.Col("T");
 
             string[] header = new string[] {"STT", "ID OBMEMEX", "Mã ứng viên", "Số CCCD", "Họ và tên", "Họ và tên (Không dấu, in hoa)", "Giới tính", "Ngày sinh",
                         "SDT", "Dân tộc", "Địa chỉ thường trú",

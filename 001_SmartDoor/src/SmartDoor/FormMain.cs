@@ -1,0 +1,132 @@
+/*
+ * The main window: opens and migrates the database, lists and searches persons, opens the person,
+ * group and import popups, exports persons, shows the camera view and scans its frames for QR
+ * codes; a code that names a person opens the relays of that person's group.
+ */
+using EthernetRelay;
+using SmartDoor.Hardware;
+using SmartDoor.SQL;
+using SmartDoor.UC;
+
+namespace SmartDoor
+{
+    public class FormMain : Form
+    {
+        private static FormMain m_instance;
+        private readonly DataGridView grid = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, SelectionMode = DataGridViewSelectionMode.FullRowSelect, AllowUserToAddRows = false };
+        private readonly TextBox txt_search = new TextBox { Width = 200 };
+        private readonly Label lbl_status = new Label { AutoSize = true };
+        private readonly CameraView cameraView = new CameraView { Dock = DockStyle.Right, Width = 400 };
+        private readonly System.Windows.Forms.Timer timerScan = new System.Windows.Forms.Timer { Interval = 500 };
+        private List<Person> m_persons = new List<Person>();
+
+        public static FormMain GetInstance() => m_instance ?? (m_instance = new FormMain());
+
+        private FormMain()
+        {
+            Text = "SmartDoor";
+            ClientSize = new Size(1100, 600);
+            var bar = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 36 };
+            bar.Controls.Add(txt_search);
+            AddButton(bar, "Tìm", (s, e) => LoadPersons());
+            AddButton(bar, "Sửa", (s, e) => EditSelected());
+            AddButton(bar, "Nhóm", (s, e) => { using (var p = new PopupPersonGroup(null)) p.ShowDialog(this); });
+            AddButton(bar, "Nhập Excel", (s, e) => { using (var p = new PopupImportPerson()) p.ShowDialog(this); LoadPersons(); });
+            AddButton(bar, "Xuất Excel", (s, e) => ExportPersons());
+            AddButton(bar, "Camera", (s, e) => StartCamera());
+            bar.Controls.Add(lbl_status);
+            Controls.Add(grid);
+            Controls.Add(cameraView);
+            Controls.Add(bar);
+            grid.CellDoubleClick += (s, e) => EditSelected();
+            timerScan.Tick += (s, e) => ScanFrame();
+            Load += (s, e) => Start();
+        }
+
+        private static void AddButton(Control bar, string text, EventHandler click)
+        {
+            var b = new Button { Text = text, AutoSize = true };
+            b.Click += click;
+            bar.Controls.Add(b);
+        }
+
+        private void Start()
+        {
+            WelsaTro.TGMTsqlite.GetInstance().ExecuteNonQuery(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "schema.sql")));
+            Util.MigrateDatabase();
+            if (Program.enableDeleteFailedPerson) PersonMgr.DeleteFailedPerson();
+            if (Program.enableEthernetBoard)
+            {
+                EthernetBoard.GetInstance().StateChanged += EthernetBoardMgr.OnBoardStateChanged;
+                EthernetBoard.GetInstance().ConnectAsync(Program.ethernetBoardAddress, Program.ethernetBoardPort);
+            }
+            LoadPersons();
+        }
+
+        private void LoadPersons()
+        {
+            m_persons = PersonMgr.LoadPersons(DateTime.MinValue, DateTime.MinValue, new List<int>(), States.All, txt_search.Text.Trim());
+            grid.DataSource = m_persons.Select(p => new { p.id, p.CCCD, p.fullName, p.phone, p.personGroup, p.state }).ToList();
+        }
+
+        private void EditSelected()
+        {
+            if (grid.CurrentRow == null || grid.CurrentRow.Index >= m_persons.Count) return;
+            using (var popup = new PopupPerson()) popup.ShowDialog(m_persons[grid.CurrentRow.Index]);
+            LoadPersons();
+        }
+
+        private void ExportPersons()
+        {
+            using (var dialog = new SaveFileDialog { Filter = "Excel Files|*.xlsx", FileName = "persons.xlsx" })
+                if (dialog.ShowDialog(this) == DialogResult.OK && PersonMgr.ExportExcel(m_persons, dialog.FileName, "asc"))
+                    lbl_status.Text = dialog.FileName;
+        }
+
+        private void StartCamera()
+        {
+            if (Program.cameras == null || Program.cameras.Count == 0) { lbl_status.Text = "No camera in config.ini"; return; }
+            cameraView.Start(0);
+            timerScan.Start();
+        }
+
+        /// <summary>Scans the newest camera frame; the first code naming a person opens the door.</summary>
+        private void ScanFrame()
+        {
+            using (Bitmap frame = cameraView.TakePicture())
+            {
+                if (frame == null) return;
+                foreach (TGMT.QR qr in QrScannerMgr.GetInstance().Scan(frame) ?? new TGMT.QR[0])
+                {
+                    Person person = PersonMgr.GetPerson(qr.Text);
+                    if (person == null) continue;
+                    lbl_status.Text = person.fullName;
+                    OpenDoor(PersonGroupMgr.GetPersonGroup(person.personGroup_id));
+                    return;
+                }
+            }
+        }
+
+        private static void OpenDoor(PersonGroup group)
+        {
+            if (group == null) return;
+            if (group.enableRelay1) _ = EthernetBoardMgr.OpenRelayAsync(1, group.relay1Duration);
+            if (group.enableRelay2) _ = EthernetBoardMgr.OpenRelayAsync(2, group.relay2Duration);
+            if (group.enableRelay3) _ = EthernetBoardMgr.OpenRelayAsync(3, group.relay3Duration);
+            if (group.enableRelay4) _ = EthernetBoardMgr.OpenRelayAsync(4, group.relay4Duration);
+        }
+
+        public void OnBoardStateChanged()
+        {
+            BeginInvoke(new Action(() => lbl_status.Text = "Board: " + EthernetBoard.GetInstance().State));
+        }
+
+        public void PrintSuccess(string path, int ms)
+        {
+            lbl_status.Text = "Printed " + path;
+            var t = new System.Windows.Forms.Timer { Interval = Math.Max(1, ms) };
+            t.Tick += (s, e) => { lbl_status.Text = ""; t.Dispose(); };
+            t.Start();
+        }
+    }
+}
