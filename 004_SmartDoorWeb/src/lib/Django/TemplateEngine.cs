@@ -1,10 +1,12 @@
 /*
- * Renders the Django-style templates under web/templates: {{ value|filter }} with HTML escaping,
+ * Renders the Django-style templates under web/templates: {{ value }} with HTML escaping and the
+ * default and safe filters,
  * {% if %}/{% elif %}/{% else %}, {% for x in list %}/{% empty %}, {% extends %} with {% block %},
  * {% include %}, {% static %} and {% load %}. Values are looked up with dots through
  * dictionaries, lists and properties; a name that is not found renders as nothing.
  */
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -25,6 +27,8 @@ public sealed class TemplateEngine
 
     private static readonly Regex Tokens = new(@"(\{\{.*?\}\}|\{%.*?%\}|\{#.*?#\})", RegexOptions.Singleline);
     private readonly IFileProvider _templates;
+    // The templates are embedded in the assembly and never change, so each is parsed once.
+    private readonly ConcurrentDictionary<string, List<Node>> _parsed = new();
 
     public TemplateEngine(IFileProvider templates)
     {
@@ -43,7 +47,7 @@ public sealed class TemplateEngine
 
     private void RenderTemplate(string name, List<IDictionary<string, object?>> scopes, Dictionary<string, List<Node>> blocks, StringBuilder output)
     {
-        List<Node> nodes = Parse(name);
+        List<Node> nodes = _parsed.GetOrAdd(name, Parse);
         var extends = nodes.OfType<TagNode>().FirstOrDefault(n => n.Name == "extends");
         if (extends == null)
         {
@@ -166,21 +170,12 @@ public sealed class TemplateEngine
     private void RenderFor(TagNode loop, List<IDictionary<string, object?>> scopes, Dictionary<string, List<Node>> blocks, StringBuilder output)
     {
         var match = Regex.Match(loop.Args, @"^(\w+)\s+in\s+(.+)$");
-        var items = (Resolve(match.Groups[2].Value.Trim(), scopes) as IEnumerable)?.Cast<object?>().ToList() ?? [];
-        if (Resolve(match.Groups[2].Value.Trim(), scopes) is string) items = [];
-        if (items.Count == 0)
+        object? value = Resolve(match.Groups[2].Value, scopes);
+        List<object?> items = value is IEnumerable list and not string ? list.Cast<object?>().ToList() : [];
+        if (items.Count == 0 && loop.Branches.Count > 0) RenderNodes(loop.Branches[0].Body, scopes, blocks, output);
+        foreach (object? item in items)
         {
-            if (loop.Branches.Count > 0) RenderNodes(loop.Branches[0].Body, scopes, blocks, output);
-            return;
-        }
-        for (int i = 0; i < items.Count; i++)
-        {
-            var scope = new Dictionary<string, object?>
-            {
-                [match.Groups[1].Value] = items[i],
-                ["forloop"] = new Dictionary<string, object?> { ["counter"] = i + 1, ["first"] = i == 0, ["last"] = i == items.Count - 1 }
-            };
-            RenderNodes(loop.Body, [scope, .. scopes], blocks, output);
+            RenderNodes(loop.Body, [new Dictionary<string, object?> { [match.Groups[1].Value] = item }, .. scopes], blocks, output);
         }
     }
 
@@ -194,10 +189,7 @@ public sealed class TemplateEngine
             int colon = filter.IndexOf(':');
             string name = colon < 0 ? filter : filter[..colon];
             if (name == "safe") safe = true;
-            else if (name == "length") value = value is string s ? s.Length : (value as ICollection)?.Count ?? 0;
             else if (name == "default" && !IsTrue(value)) value = Resolve(filter[(colon + 1)..], scopes);
-            else if (name == "lower") value = Text(value).ToLowerInvariant();
-            else if (name == "upper") value = Text(value).ToUpperInvariant();
         }
         return safe ? Text(value) : WebUtility.HtmlEncode(Text(value));
     }
@@ -209,7 +201,7 @@ public sealed class TemplateEngine
         _ => Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture) ?? ""
     };
 
-    /// <summary>Conditions with or, and, not, ==, !=, &lt;, &gt;, &lt;=, &gt;= and in, as Django reads them.</summary>
+    /// <summary>Conditions with or, and, not, == and !=, as Django reads them.</summary>
     private static object? Evaluate(string condition, List<IDictionary<string, object?>> scopes)
     {
         string[] any = Regex.Split(condition, @"\s+or\s+");
@@ -218,28 +210,10 @@ public sealed class TemplateEngine
         if (all.Length > 1) return all.All(c => IsTrue(Evaluate(c, scopes)));
         condition = condition.Trim();
         if (condition.StartsWith("not ")) return !IsTrue(Evaluate(condition[4..], scopes));
-        var compare = Regex.Match(condition, @"^(.+?)\s*(==|!=|<=|>=|<|>|\snot in\s|\sin\s)\s*(.+)$");
+        var compare = Regex.Match(condition, @"^(.+?)\s*(==|!=)\s*(.+)$");
         if (!compare.Success) return Resolve(condition, scopes);
-        object? left = Resolve(compare.Groups[1].Value.Trim(), scopes);
-        object? right = Resolve(compare.Groups[3].Value.Trim(), scopes);
-        string op = compare.Groups[2].Value.Trim();
-        if (op == "in" || op == "not in")
-        {
-            bool found = right is string s ? s.Contains(Text(left)) : (right as IEnumerable)?.Cast<object?>().Any(x => Text(x) == Text(left)) == true;
-            return op == "in" ? found : !found;
-        }
-        int order = double.TryParse(Text(left), out double a) && double.TryParse(Text(right), out double b)
-            ? a.CompareTo(b)
-            : string.CompareOrdinal(Text(left), Text(right));
-        return op switch
-        {
-            "==" => order == 0,
-            "!=" => order != 0,
-            "<" => order < 0,
-            ">" => order > 0,
-            "<=" => order <= 0,
-            _ => order >= 0
-        };
+        bool equal = Text(Resolve(compare.Groups[1].Value, scopes)) == Text(Resolve(compare.Groups[3].Value, scopes));
+        return compare.Groups[2].Value == "==" ? equal : !equal;
     }
 
     private static bool IsTrue(object? value) => value switch
