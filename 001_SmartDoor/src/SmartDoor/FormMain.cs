@@ -1,12 +1,14 @@
 /*
  * The main window: opens and migrates the database, lists and searches persons, opens the person,
- * group and import popups, exports persons, shows the camera view and scans its frames for QR
- * codes; a code that names a person opens the relays of that person's group.
+ * group (new or picked from the list) and import popups, exports persons, shows the camera view
+ * and scans its frames for QR codes; a code that names a person is recorded as an entry and opens
+ * the relays of that person's group.
  */
 using EthernetRelay;
 using SmartDoor.Hardware;
 using SmartDoor.SQL;
 using SmartDoor.UC;
+using System.Data;
 
 namespace SmartDoor
 {
@@ -15,6 +17,7 @@ namespace SmartDoor
         private static FormMain m_instance;
         private readonly DataGridView grid = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, SelectionMode = DataGridViewSelectionMode.FullRowSelect, AllowUserToAddRows = false };
         private readonly TextBox txt_search = new TextBox { Width = 200 };
+        private readonly ComboBox cb_group = new ComboBox { Width = 160, DropDownStyle = ComboBoxStyle.DropDownList };
         private readonly Label lbl_status = new Label { AutoSize = true };
         private readonly CameraView cameraView = new CameraView { Dock = DockStyle.Right, Width = 400 };
         private readonly System.Windows.Forms.Timer timerScan = new System.Windows.Forms.Timer { Interval = 500 };
@@ -30,7 +33,8 @@ namespace SmartDoor
             bar.Controls.Add(txt_search);
             AddButton(bar, "Tìm", (s, e) => LoadPersons());
             AddButton(bar, "Sửa", (s, e) => EditSelected());
-            AddButton(bar, "Nhóm", (s, e) => { using (var p = new PopupPersonGroup(null)) p.ShowDialog(this); });
+            bar.Controls.Add(cb_group);
+            AddButton(bar, "Nhóm", (s, e) => EditGroup());
             AddButton(bar, "Nhập Excel", (s, e) => { using (var p = new PopupImportPerson()) p.ShowDialog(this); LoadPersons(); });
             AddButton(bar, "Xuất Excel", (s, e) => ExportPersons());
             AddButton(bar, "Camera", (s, e) => StartCamera());
@@ -63,8 +67,26 @@ namespace SmartDoor
             LoadPersons();
         }
 
+        /// <summary>Item 0 adds a new group; the others edit or delete the group they name.</summary>
+        private void LoadGroups()
+        {
+            cb_group.Items.Clear();
+            cb_group.Items.Add("+ Thêm nhóm");
+            foreach (DataRow row in PersonGroupMgr.LoadPersonGroup()?.Rows.Cast<DataRow>() ?? Enumerable.Empty<DataRow>())
+                cb_group.Items.Add(new PersonGroup(row));
+            cb_group.DisplayMember = "name";
+            cb_group.SelectedIndex = 0;
+        }
+
+        private void EditGroup()
+        {
+            using (var popup = new PopupPersonGroup(cb_group.SelectedItem as PersonGroup)) popup.ShowDialog(this);
+            LoadGroups();
+        }
+
         private void LoadPersons()
         {
+            LoadGroups();
             m_persons = PersonMgr.LoadPersons(DateTime.MinValue, DateTime.MinValue, new List<int>(), States.All, txt_search.Text.Trim());
             grid.DataSource = m_persons.Select(p => new { p.id, p.CCCD, p.fullName, p.phone, p.personGroup, p.state }).ToList();
         }
@@ -87,6 +109,7 @@ namespace SmartDoor
         {
             if (Program.cameras == null || Program.cameras.Count == 0) { lbl_status.Text = "No camera in config.ini"; return; }
             cameraView.Start(0);
+            QrScannerMgr.GetInstance().MaxReader = 1;
             timerScan.Start();
         }
 
@@ -101,7 +124,8 @@ namespace SmartDoor
                     Person person = PersonMgr.GetPerson(qr.Text);
                     if (person == null) continue;
                     lbl_status.Text = person.fullName;
-                    OpenDoor(PersonGroupMgr.GetPersonGroup(person.personGroup_id));
+                    new Entry { CCCD = person.CCCD, CMND = person.CMND, fullName = person.fullName, fullName_ascii = person.fullName_ascii, phone = person.phone, state = person.state, personGroup_id = person.personGroup_id, personGroup = person.personGroup, timeCheckin = DateTime.Now }.Save();
+                    OpenDoor(cb_group.Items.OfType<PersonGroup>().FirstOrDefault(g => g.id == person.personGroup_id));
                     return;
                 }
             }

@@ -37,8 +37,6 @@ namespace SmartDoor
 
         private void PopupImportPerson_Load(object sender, EventArgs e)
         {
-            // EPPlus will not open packages until a license context is set, so this runs on Load,
-            // before any click can reach the sheet reading.
         }
 
         private void btn_import_Click(object sender, EventArgs e)

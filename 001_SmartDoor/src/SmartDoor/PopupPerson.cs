@@ -232,10 +232,9 @@ namespace SmartDoor
             txt_phone.Text = m_person.phone;
             txt_note.Text = m_person.note;
 
-            // The stored group id is used as the combo index, and an id of -1 clears the
-            // selection.
-            if (m_person.personGroup_id < cb_group.Items.Count)
-                cb_group.SelectedIndex = m_person.personGroup_id;
+            // Selects the combo item of the stored group id; -1 picks the placeholder, and an id
+            // not listed clears the selection.
+            cb_group.SelectedIndex = m_personGroups.FindIndex(g => g.id == m_person.personGroup_id);
         }
 
 

@@ -1,0 +1,129 @@
+/*
+ * The desktop's data jobs over a real SQLite file: persons, groups, entries, appearances, the purge
+ * of failed persons, users and the column migration.
+ */
+using SmartDoor;
+using SmartDoor.SQL;
+using WelsaTro;
+
+public class DataJobsTests
+{
+    public DataJobsTests() => Ui.Db();
+
+    static Person NewPerson(string cccd, string name) =>
+        new Person { CCCD = cccd, CMND = "", fullName = name, fullName_ascii = TGMTutil.RemoveVNaccent(name), personGroup_id = -1 };
+
+    [Fact]
+    public void PersonIsSavedListedFoundAndDeleted()
+    {
+        NewPerson("079001", "Nguyễn Văn An").Save();
+        Person found = PersonMgr.GetPerson("079001");
+        Assert.Equal("Nguyễn Văn An", found.fullName);
+        Assert.Contains(PersonMgr.LoadPersons(DateTime.MinValue, DateTime.MinValue, new List<int>(), States.All, "Nguyen Van"), p => p.CCCD == "079001");
+        Assert.Contains(PersonMgr.LoadPersons(DateTime.Today, DateTime.Today, new List<int> { -1 }, States.All, ""), p => p.CCCD == "079001");
+
+        found.phone = "0909";
+        found.Save();
+        Assert.Equal("0909", PersonMgr.FindPersonByCCCD("079001").phone);
+
+        Assert.Equal(1, found.Delete());
+        Assert.Null(PersonMgr.GetPerson("079001"));
+        Assert.DoesNotContain(PersonMgr.LoadPersons(DateTime.MinValue, DateTime.MinValue, new List<int>(), States.All, "079001"), p => true);
+    }
+
+    [Fact]
+    public void GroupIsSavedCountedAndDeleted()
+    {
+        var group = new PersonGroup { name = "Kho", enableRelay2 = true, relay2Duration = 1500 };
+        group.Save();
+        Assert.True(group.id > 0);
+        PersonGroup read = PersonGroupMgr.GetPersonGroup(group.id);
+        Assert.Equal("Kho", read.name);
+        var row = PersonGroupMgr.LoadPersonGroup().Rows.Cast<System.Data.DataRow>().Single(r => r["id"].ToString() == group.id.ToString());
+        Assert.Equal((true, 1500), (new PersonGroup(row).enableRelay2, new PersonGroup(row).relay2Duration));
+
+        var member = NewPerson("079002", "Trần Bình");
+        member.personGroup_id = group.id;
+        member.personGroup = group.name;
+        member.Save();
+        Assert.Equal(1, PersonGroupMgr.CountTotalPersonOfGroup(group.id));
+        Assert.Contains(PersonMgr.LoadPersons(DateTime.MinValue, DateTime.MinValue, new List<int> { group.id }, States.All, ""), p => p.CCCD == "079002");
+
+        read.Delete();
+        Assert.Null(PersonGroupMgr.GetPersonGroup(group.id));
+        Assert.Null(PersonGroupMgr.FindPersonGroup("Kho"));
+    }
+
+    [Fact]
+    public void EntryIsRecordedListedCountedAndDeleted()
+    {
+        int before = EntryMgr.CountTotalEntry();
+        new Entry { CCCD = "123", CMND = "", fullName = "Lê Cường", fullName_ascii = "Le Cuong", timeCheckin = DateTime.Now }.Save();
+        Assert.Equal(before + 1, EntryMgr.CountTotalEntry());
+        Entry entry = Assert.Single(EntryMgr.GetEntries(DateTime.Today, DateTime.Today, "Cuong"));
+        Assert.Equal("123", entry.CCCD);
+
+        Assert.Equal(1, EntryMgr.DeleteEntrys(123));
+        Assert.Empty(EntryMgr.GetEntries(DateTime.MinValue, DateTime.MinValue, "Cuong"));
+        Assert.Equal(before + 1, EntryMgr.CountTotalEntry());
+    }
+
+    [Fact]
+    public void AppearanceIsListedCountedAndDeleted()
+    {
+        var cmd = new System.Data.SQLite.SQLiteCommand("INSERT INTO Appear(CCCD, fullName, fullName_ascii, state, personGroup_id, timeCheckin) VALUES(@c, @n, @a, @s, -1, @t)", TGMTsqlite.GetInstance().GetConnection());
+        cmd.Parameters.AddWithValue("@c", "456");
+        cmd.Parameters.AddWithValue("@n", "Phạm Dung");
+        cmd.Parameters.AddWithValue("@a", "Pham Dung");
+        cmd.Parameters.AddWithValue("@s", States.Vao);
+        cmd.Parameters.AddWithValue("@t", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+        int before = AppearMgr.CountTotalAppear();
+        cmd.ExecuteNonQuery();
+        Assert.Equal(before + 1, AppearMgr.CountTotalAppear());
+
+        Appear appear = Assert.Single(AppearMgr.GetAppears(new List<int> { -1 }, DateTime.Today, DateTime.Today, States.Vao, "Dung"));
+        Assert.Equal(appear.CCCD, AppearMgr.GetAppear(appear.AppearID.ToString()).CCCD);
+        Assert.Empty(AppearMgr.GetAppears(new List<int>(), DateTime.MinValue, DateTime.MinValue, States.Ra, "Dung"));
+
+        Assert.Equal(1, AppearMgr.DeleteAppears(456));
+        Assert.Empty(AppearMgr.GetAppears(new List<int>(), DateTime.MinValue, DateTime.MinValue, States.All, "Dung"));
+    }
+
+    [Fact]
+    public void FailedPersonIsPurgedOnlyAfterTheSetDays()
+    {
+        NewPerson("900001", "Old Fail").Save();
+        NewPerson("900002", "New Fail").Save();
+        NewPerson("900003", "Old Pass").Save();
+        void Set(string cccd, string result, int daysAgo) =>
+            TGMTsqlite.GetInstance().ExecuteNonQuery($"UPDATE Person SET recruitmentResult='{result}', timeUpdate='{DateTime.Now.AddDays(-daysAgo):yyyy-MM-dd HH:mm:ss}' WHERE CCCD='{cccd}'");
+        Set("900001", RecruitmentResults.Fail, 40);
+        Set("900002", RecruitmentResults.Resign, 5);
+        Set("900003", RecruitmentResults.Pass, 40);
+
+        Program.numDayDeleteFailedPerson = 30;
+        Assert.Equal(1, PersonMgr.DeleteFailedPerson());
+        Assert.Null(PersonMgr.FindPersonByCCCD("900001"));
+        Assert.NotNull(PersonMgr.FindPersonByCCCD("900002"));
+        Assert.NotNull(PersonMgr.FindPersonByCCCD("900003"));
+    }
+
+    [Fact]
+    public void UsersAreRead()
+    {
+        TGMTsqlite.GetInstance().ExecuteNonQuery("INSERT INTO User(email, Username, fullName, phone, timeUpdate, password, level, status) VALUES('guard', 'guard', 'Gate Guard', '', '2026-01-01 00:00:00', 'x', 'User', 'Active')");
+        Assert.Equal("Gate Guard", UserMgr.GetUser("guard").FullName);
+        Assert.Contains(UserMgr.LoadUserList("Gate"), u => u.Email == "guard");
+        Assert.Null(UserMgr.GetUser("nobody"));
+    }
+
+    [Fact]
+    public void MigrationAddsAMissingColumn()
+    {
+        TGMTsqlite.GetInstance().ExecuteNonQuery("ALTER TABLE Appear DROP COLUMN note");
+        Util.MigrateDatabase();
+        var columns = TGMTsqlite.GetInstance().LoadData("PRAGMA table_info(Appear)").Tables[0].Rows.Cast<System.Data.DataRow>().Select(r => r["name"].ToString());
+        Assert.Contains("note", columns);
+        Assert.Contains("phone", TGMTsqlite.GetInstance().LoadData("PRAGMA table_info(Person)").Tables[0].Rows.Cast<System.Data.DataRow>().Select(r => r["name"].ToString()));
+    }
+}
