@@ -184,8 +184,9 @@ namespace RalbeLix
             }
 
             // Win32 EM_SETCUEBANNER with wParam 1 keeps the hint visible even while the box has
-            // focus.
-            SendMessage(box.Handle, EM_SETCUEBANNER, new IntPtr(1), _hint ?? string.Empty);
+            // focus. Mono's user32 has no SendMessage, so there the box shows no hint.
+            try { SendMessage(box.Handle, EM_SETCUEBANNER, new IntPtr(1), _hint ?? string.Empty); }
+            catch (EntryPointNotFoundException) { }
         }
 
         protected override void OnEnabledChanged(EventArgs e)

@@ -285,6 +285,7 @@ internal sealed class EthernetBoard : IDisposable {
             this._listener = null;
             this._stream = null;
             this._cancellation = null;
+            this._state = BoardState.Disconnected;
         }
         cancellation?.Cancel();
         client?.Close();

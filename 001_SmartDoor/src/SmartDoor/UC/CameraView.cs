@@ -277,8 +277,8 @@ namespace SmartDoor.UC
         }
         /// <summary>
         /// The file name is the current local time in the given pattern plus ".jpg", placed in the
-        /// "input" folder under the startup path. When no frame is available, an error box appears
-        /// and nothing is written.
+        /// "input" folder under the startup path, made when missing. When no frame is available, an
+        /// error box appears and nothing is written.
         /// </summary>
         private void btn_takePicture_Click(object sender, EventArgs e)
         {
@@ -290,7 +290,9 @@ namespace SmartDoor.UC
                 MessageBox.Show("Không đọc được camera", "Thông báo", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            bmp.Save(path, ImageFormat.Jpeg);
+            // Saved through a file stream, which takes the backslash path under Mono as well.
+            System.IO.Directory.CreateDirectory(Application.StartupPath + "\\input");
+            using (var file = System.IO.File.Create(path)) bmp.Save(file, ImageFormat.Jpeg);
             FormMain.GetInstance().PrintSuccess(path, 2000);
         }
         /// <summary>

@@ -1,0 +1,114 @@
+/*
+ * Camera, QR and relay-board jobs: a camera started and stopped in CameraView and a picture taken,
+ * a QR picture scanned, the relay board driven over TCP, and the webcam format chosen.
+ */
+using System.Net;
+using System.Net.Sockets;
+using AForge.Video.DirectShow;
+using EthernetRelay;
+using SmartDoor;
+using SmartDoor.Hardware;
+using SmartDoor.UC;
+
+public class HardwareTests
+{
+    /// <summary>A PNG holding a QR code of the text, in a folder of its own.</summary>
+    public static string QrImage(string text)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "qr-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        var writer = new ZXing.BarcodeWriter { Format = ZXing.BarcodeFormat.QR_CODE, Options = new ZXing.Common.EncodingOptions { Width = 300, Height = 300, Margin = 2 } };
+        string path = Path.Combine(dir, "qr.png");
+        using (Bitmap bmp = writer.Write(text)) bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+        return path;
+    }
+
+    public static byte[] Read(NetworkStream stream, int count)
+    {
+        stream.ReadTimeout = 10000;
+        var data = new byte[count];
+        for (int got = 0; got < count;) got += stream.Read(data, got, count - got);
+        return data;
+    }
+
+    [Fact]
+    public void QrPictureIsScannedToItsTextAndABlankOneGivesNone()
+    {
+        QrScannerMgr.GetInstance().MaxReader = 1;
+        Assert.Equal("079123456789", Assert.Single(QrScannerMgr.GetInstance().Scan(QrImage("079123456789"))).Text);
+        using (var blank = new Bitmap(200, 200)) Assert.Empty(QrScannerMgr.GetInstance().Scan(blank));
+        Assert.Null(QrScannerMgr.GetInstance().Scan("/no/such.png"));
+    }
+
+    [Fact]
+    public void CameraStartsGivesAPictureAndStops()
+    {
+        string image = QrImage("camera");
+        Program.cameras = new List<string> { Path.GetDirectoryName(image) };
+        Ui.Run(() =>
+        {
+            using (var form = new Form { ClientSize = new Size(400, 300) })
+            {
+                var view = new CameraView { Dock = DockStyle.Fill };
+                form.Controls.Add(view);
+                form.Show();
+                view.Start(0);
+                using (Bitmap frame = view.TakePicture())
+                {
+                    Assert.Equal(new Size(300, 300), frame.Size);
+                    Assert.Equal("camera", Assert.Single(QrScannerMgr.GetInstance().Scan(frame)).Text);
+                }
+                view.Stop();
+                Assert.Null(view.TakePicture());
+            }
+        });
+    }
+
+    [Fact]
+    public void BoardConnectsAndOpensThenClosesARelay()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        EthernetBoard board = EthernetBoard.GetInstance();
+        board.ConnectAsync("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+        using (TcpClient peer = listener.AcceptTcpClient())
+        {
+            NetworkStream stream = peer.GetStream();
+            Assert.Equal(new byte[] { 0x00, 0x09, 0xFF }, Read(stream, 3));
+            Assert.True(EthernetBoardMgr.OpenRelayAsync(2, 50).Wait(5000));
+            Assert.Equal(new byte[] { 0x00, 0xF2, 0xFF, 0x00, 0x02, 0xFF }, Read(stream, 6));
+            Assert.Equal(BoardState.Connected, board.State);
+        }
+        board.Stop();
+        listener.Stop();
+        Assert.Equal(BoardState.Disconnected, board.State);
+    }
+
+    [Fact]
+    public void RefusedConnectionIsReported()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        var states = new List<BoardState>();
+        var ended = new ManualResetEventSlim();
+        Action<BoardState, string> onState = (state, detail) => { states.Add(state); if (state == BoardState.Disconnected) ended.Set(); };
+        EthernetBoard board = EthernetBoard.GetInstance();
+        board.StateChanged += onState;
+        board.ConnectAsync("127.0.0.1", port);
+        Assert.True(ended.Wait(10000));
+        board.StateChanged -= onState;
+        Assert.Equal(new[] { BoardState.Connecting, BoardState.Disconnected }, states.ToArray());
+        Assert.Equal(BoardState.Disconnected, board.State);
+    }
+
+    [Fact]
+    public void WebcamFormatIsPickedByIndexOrWidest()
+    {
+        var device = new VideoCaptureDevice(new VideoCapabilities(new Size(640, 480)), new VideoCapabilities(new Size(1920, 1080)), new VideoCapabilities(new Size(1280, 720)));
+        Assert.Equal(1920, WelsaTro.TGMTwebcam.SelectResolution(device, -1).FrameSize.Width);
+        Assert.Equal(1280, WelsaTro.TGMTwebcam.SelectResolution(device, 2).FrameSize.Width);
+        Assert.Null(WelsaTro.TGMTwebcam.SelectResolution(new VideoCaptureDevice(), 5));
+    }
+}
