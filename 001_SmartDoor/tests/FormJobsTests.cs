@@ -34,7 +34,7 @@ public class FormJobsTests
     [Fact]
     public void MainWindowStartsAndOpensTheDoorForAScannedPerson()
     {
-        var group = new PersonGroup { name = "Cổng chính", enableRelay3 = true, relay3Duration = 50 };
+        var group = new PersonGroup { name = "Cổng chính", enableRelay3 = true, relay3Duration = 1 };
         group.Save();
         new Person { CCCD = "079555", CMND = "", fullName = "Võ Em", fullName_ascii = "Vo Em", personGroup_id = group.id, personGroup = group.name }.Save();
         var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -60,7 +60,7 @@ public class FormJobsTests
         Program.enableEthernetBoard = false;
         listener.Stop();
         Assert.Equal(new byte[] { 0x00, 0x09, 0xFF, 0x00, 0xF3, 0xFF, 0x00, 0x03, 0xFF }, bytes.Take(9).ToArray());
-        Assert.Contains(EntryMgr.GetEntries(DateTime.Today, DateTime.Today, "079555"), e => e.fullName == "Võ Em");
+        Assert.Equal("Võ Em", Assert.Single(EntryMgr.GetEntries(DateTime.Today, DateTime.Today, "079555")).fullName);
     }
 
     [Fact]
@@ -76,8 +76,11 @@ public class FormJobsTests
         Assert.Equal(("0911", "ca đêm", group.id, "Văn phòng"), (saved.phone, saved.note, saved.personGroup_id, saved.personGroup));
 
         List<string> seen = null;
-        Open(f => { Assert.Equal("Văn phòng", Ui.Field<ComboBox>(f, "cb_group").SelectedItem); seen = Ui.Answer(DialogResult.Cancel); Ui.Click(f, "btn_print"); });
+        Bitmap card = null;
+        Open(f => { Assert.Equal("Văn phòng", Ui.Field<ComboBox>(f, "cb_group").SelectedItem); seen = Ui.Answer(DialogResult.Cancel); Ui.Click(f, "btn_print"); card = Ui.Field<Bitmap>(f, "panelBitmap"); });
         Assert.Contains(seen, s => s.StartsWith("PrintPreviewDialog"));
+        // The printed card holds the person's text, not a blank page.
+        Assert.Contains(Enumerable.Range(0, card.Width / 4).SelectMany(x => Enumerable.Range(0, card.Height / 4).Select(y => card.GetPixel(x * 4, y * 4))), c => c.GetBrightness() < 0.5);
 
         Open(f => { Ui.Answer(DialogResult.No); Ui.Click(f, "btn_delete"); });
         Assert.NotNull(PersonMgr.GetPerson("079777"));

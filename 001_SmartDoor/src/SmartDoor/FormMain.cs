@@ -22,6 +22,8 @@ namespace SmartDoor
         private readonly CameraView cameraView = new CameraView { Dock = DockStyle.Right, Width = 400 };
         private readonly System.Windows.Forms.Timer timerScan = new System.Windows.Forms.Timer { Interval = 500 };
         private List<Person> m_persons = new List<Person>();
+        /// <summary>The code that last opened the door; it opens again only after leaving the camera's view.</summary>
+        private string m_lastCode;
 
         public static FormMain GetInstance() => m_instance ?? (m_instance = new FormMain());
 
@@ -113,7 +115,10 @@ namespace SmartDoor
             timerScan.Start();
         }
 
-        /// <summary>Scans the newest camera frame; the first code naming a person opens the door.</summary>
+        /// <summary>
+        /// Scans the newest camera frame; the first code naming a person opens the door, with the
+        /// group's relay times in seconds.
+        /// </summary>
         private void ScanFrame()
         {
             using (Bitmap frame = cameraView.TakePicture())
@@ -123,21 +128,24 @@ namespace SmartDoor
                 {
                     Person person = PersonMgr.GetPerson(qr.Text);
                     if (person == null) continue;
+                    if (qr.Text == m_lastCode) return;
+                    m_lastCode = qr.Text;
                     lbl_status.Text = person.fullName;
                     new Entry { CCCD = person.CCCD, CMND = person.CMND, fullName = person.fullName, fullName_ascii = person.fullName_ascii, phone = person.phone, state = person.state, personGroup_id = person.personGroup_id, personGroup = person.personGroup, timeCheckin = DateTime.Now }.Save();
                     OpenDoor(cb_group.Items.OfType<PersonGroup>().FirstOrDefault(g => g.id == person.personGroup_id));
                     return;
                 }
+                m_lastCode = null;
             }
         }
 
         private static void OpenDoor(PersonGroup group)
         {
             if (group == null) return;
-            if (group.enableRelay1) _ = EthernetBoardMgr.OpenRelayAsync(1, group.relay1Duration);
-            if (group.enableRelay2) _ = EthernetBoardMgr.OpenRelayAsync(2, group.relay2Duration);
-            if (group.enableRelay3) _ = EthernetBoardMgr.OpenRelayAsync(3, group.relay3Duration);
-            if (group.enableRelay4) _ = EthernetBoardMgr.OpenRelayAsync(4, group.relay4Duration);
+            if (group.enableRelay1) _ = EthernetBoardMgr.OpenRelayAsync(1, group.relay1Duration * 1000);
+            if (group.enableRelay2) _ = EthernetBoardMgr.OpenRelayAsync(2, group.relay2Duration * 1000);
+            if (group.enableRelay3) _ = EthernetBoardMgr.OpenRelayAsync(3, group.relay3Duration * 1000);
+            if (group.enableRelay4) _ = EthernetBoardMgr.OpenRelayAsync(4, group.relay4Duration * 1000);
         }
 
         public void OnBoardStateChanged()
