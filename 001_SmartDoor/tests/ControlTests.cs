@@ -1,0 +1,109 @@
+/*
+ * The RalbeLix controls the desktop uses, each in a form: BrowseFile hands back the chosen path,
+ * DangerButton is drawn red and raises Click, ProcessingControl turns while enabled only.
+ */
+using RalbeLix;
+
+public class ControlTests
+{
+    static Bitmap Draw(Control control)
+    {
+        var bmp = new Bitmap(control.Width, control.Height);
+        control.DrawToBitmap(bmp, new Rectangle(Point.Empty, control.Size));
+        return bmp;
+    }
+
+    static byte[] Pixels(Bitmap bmp)
+    {
+        using (var stream = new MemoryStream()) { bmp.Save(stream, System.Drawing.Imaging.ImageFormat.Bmp); return stream.ToArray(); }
+    }
+
+    static void Wait(int ms)
+    {
+        DateTime end = DateTime.Now.AddMilliseconds(ms);
+        while (DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(10); }
+    }
+
+    [Fact]
+    public void BrowseFileHandsBackTheChosenPathAndKeepsItsTextOnCancel()
+    {
+        Ui.Run(() =>
+        {
+            using (var form = new Form())
+            {
+                var browse = new BrowseFile { Pattern = "Excel Files|*.xlsx", Width = 300 };
+                form.Controls.Add(browse);
+                form.Show();
+                string path = Path.Combine(Path.GetTempPath(), "chosen.xlsx");
+                File.WriteAllText(path, "");
+                // Types the path into the open dialog's file name box and presses its Open button.
+                var timer = new System.Windows.Forms.Timer { Interval = 100 };
+                timer.Tick += (s, e) =>
+                {
+                    Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                    if (top == null) return;
+                    timer.Stop();
+                    var all = new List<Control>();
+                    void Walk(Control c) { foreach (Control child in c.Controls) { all.Add(child); Walk(child); } }
+                    Walk(top);
+                    all.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                    all.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                };
+                timer.Start();
+                var dialog = new OpenFileDialog();
+                browse.Browse(dialog);
+                Assert.Equal(path, browse.Text);
+                Assert.Equal("Excel Files|*.xlsx", dialog.Filter);
+
+                Ui.Answer(DialogResult.Cancel);
+                browse.Browse(new OpenFileDialog());
+                Assert.Equal(path, browse.Text);
+            }
+        });
+    }
+
+    [Fact]
+    public void DangerButtonIsRedAndRaisesClick()
+    {
+        Ui.Run(() =>
+        {
+            using (var form = new Form())
+            {
+                var danger = new DangerButton { Text = "Xóa", Size = new Size(110, 35) };
+                var normal = new DefaultButton { Text = "Lưu", Size = new Size(110, 35), Top = 40 };
+                form.Controls.AddRange(new Control[] { danger, normal });
+                form.Show();
+                int clicks = 0;
+                danger.Click += (s, e) => clicks++;
+                danger.PerformClick();
+                Assert.Equal(1, clicks);
+                Color red = Draw(danger).GetPixel(10, 17), blue = Draw(normal).GetPixel(10, 17);
+                Assert.True(red.R > 200 && red.B < 150, red.ToString());
+                Assert.True(blue.B > blue.R, blue.ToString());
+            }
+        });
+    }
+
+    [Fact]
+    public void ProcessingControlTurnsOnlyWhileEnabled()
+    {
+        Ui.Run(() =>
+        {
+            using (var form = new Form())
+            {
+                var busy = new ProcessingControl { Size = new Size(40, 40), Interval = 30, NCircle = 8, Radius = 4, IndexColor = Color.Blue, Others = Color.Gray };
+                form.Controls.Add(busy);
+                form.Show();
+                var frames = new HashSet<string>();
+                for (int i = 0; i < 8; i++) { Wait(40); frames.Add(Convert.ToBase64String(Pixels(Draw(busy)))); }
+                Assert.True(frames.Count > 1);
+
+                busy.Enabled = false;
+                Wait(50);
+                byte[] stopped = Pixels(Draw(busy));
+                Wait(150);
+                Assert.Equal(stopped, Pixels(Draw(busy)));
+            }
+        });
+    }
+}
