@@ -1,6 +1,7 @@
 /*
- * The RalbeLix controls the desktop uses, each in a form: BrowseFile hands back the chosen path,
- * DangerButton is drawn red and raises Click, ProcessingControl turns while enabled only.
+ * The RalbeLix controls in a form: BrowseFile hands back the chosen path, DangerButton is drawn
+ * red and raises Click, ProcessingControl turns while enabled only, and the library's other controls
+ * show and keep their values.
  */
 using RalbeLix;
 
@@ -103,6 +104,39 @@ public class ControlTests
                 byte[] stopped = Pixels(Draw(busy));
                 Wait(150);
                 Assert.Equal(stopped, Pixels(Draw(busy)));
+            }
+        });
+    }
+
+    [Fact]
+    public void LibraryControlsShowAndKeepTheirValues()
+    {
+        Ui.Run(() =>
+        {
+            using (var form = new Form { ClientSize = new Size(600, 400) })
+            {
+                var tabs = new GradientTab { Size = new Size(280, 150) };
+                tabs.TabPages.Add("Một"); tabs.TabPages.Add("Hai");
+                var vertical = new VerticalTab { Size = new Size(280, 150), Top = 160 };
+                vertical.TabPages.Add("Ba");
+                var number = new RalbeLix.NumericUpDown { Left = 300, Width = 120, MinValue = 0, MaxValue = 10 };
+                var text = new RoundedTextBox { Left = 300, Top = 40, Width = 200 };
+                var select = new RalbeLix.Controls.SelectBox { Left = 300, Top = 80, Width = 200 };
+                var panel = new GradientPanel { Left = 300, Top = 120, Size = new Size(200, 100) };
+                form.Controls.AddRange(new Control[] { tabs, vertical, number, text, select, panel });
+                form.Show();
+                Application.DoEvents();
+
+                int changes = 0;
+                number.ValueChanged += (s, e) => changes++;
+                number.Value = 12;
+                Assert.Equal((10d, 1), (number.Value, changes));
+                text.Text = "Nguyễn";
+                Assert.Equal("Nguyễn", text.Text);
+                select.Items.AddRange(new[] { "Kho", "Văn phòng" });
+                select.SelectAll();
+                Assert.Equal(new[] { "Kho", "Văn phòng" }, select.GetSelected());
+                foreach (Control c in form.Controls) using (Bitmap bmp = Draw(c)) Assert.True(bmp.Width > 0);
             }
         });
     }

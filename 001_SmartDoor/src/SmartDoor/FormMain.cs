@@ -1,8 +1,8 @@
 /*
  * The main window: opens and migrates the database, lists and searches persons, opens the person,
- * group (new or picked from the list) and import popups, exports persons, shows the camera view
- * and scans its frames for QR codes; a code that names a person is recorded as an entry and opens
- * the relays of that person's group.
+ * group (new or picked from the list) and import popups, exports persons and today's entries,
+ * shows the camera view and scans its frames for QR codes; a code that names a person is recorded
+ * as an entry and opens the relays of that person's group.
  */
 using EthernetRelay;
 using SmartDoor.Hardware;
@@ -39,6 +39,7 @@ namespace SmartDoor
             AddButton(bar, "Nhóm", (s, e) => EditGroup());
             AddButton(bar, "Nhập Excel", (s, e) => { using (var p = new PopupImportPerson()) p.ShowDialog(this); LoadPersons(); });
             AddButton(bar, "Xuất Excel", (s, e) => ExportPersons());
+            AddButton(bar, "Báo cáo", (s, e) => { if (EntryMgr.GetInstance().ExportExcel(new List<int>(), DateTime.Today, DateTime.Today, "", Sorts.asc, "")) lbl_status.Text = "BaoCao"; });
             AddButton(bar, "Camera", (s, e) => StartCamera());
             bar.Controls.Add(lbl_status);
             Controls.Add(grid);

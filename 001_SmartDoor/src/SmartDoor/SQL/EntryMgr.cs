@@ -180,7 +180,7 @@ namespace SmartDoor.SQL
         /// The path is rebuilt from the dates in the same way as in AppearMgr, and any existing
         /// file is deleted first. A delete that throws returns false.
         /// </summary>
-        private bool ExportExcel(List<int> groupIDs, DateTime fromDate, DateTime toDate, string search, string sort, string _filePath)
+        public bool ExportExcel(List<int> groupIDs, DateTime fromDate, DateTime toDate, string search, string sort, string _filePath)
         {
             if (!System.IO.Directory.Exists("BaoCao"))
             {
