@@ -130,13 +130,13 @@ public class DataJobsTests
     [Fact]
     public void TodaysEntriesAreExportedToTheReport()
     {
-        new Entry { CCCD = "079321", CMND = "", fullName = "Mai Lan", fullName_ascii = "Mai Lan", state = States.Vao, timeCheckin = DateTime.Now }.Save();
+        new Entry { CCCD = "079321", CMND = "", fullName = "Mai Lan", fullName_ascii = "Mai Lan", state = States.Vao, timeCheckin = DateTime.Today.AddHours(15).AddMinutes(8) }.Save();
         Assert.True(EntryMgr.GetInstance().ExportExcel(new List<int>(), DateTime.Today, DateTime.Today, "", Sorts.asc, ""));
         using (var package = new OfficeOpenXml.ExcelPackage(new FileInfo(Path.Combine("BaoCao", "bao_cao_ngay_" + DateTime.Today.ToString("yyyy-MM-dd") + ".xlsx"))))
         {
             var sheet = package.Workbook.Worksheets[1];
             Assert.Equal("STT", sheet.Cells[1, 1].Text);
-            Assert.Contains(Enumerable.Range(2, sheet.Dimension.End.Row - 1), r => sheet.Cells[r, 2].Text == "079321" && sheet.Cells[r, 4].Text == "Mai Lan");
+            Assert.Contains(Enumerable.Range(2, sheet.Dimension.End.Row - 1), r => sheet.Cells[r, 2].Text == "079321" && sheet.Cells[r, 4].Text == "Mai Lan" && sheet.Cells[r, 22].Text == DateTime.Today.ToString("dd/MM/yyyy") + " 15:08");
         }
     }
 }

@@ -132,7 +132,7 @@ namespace SmartDoor
                     if (qr.Text == m_lastCode) return;
                     m_lastCode = qr.Text;
                     lbl_status.Text = person.fullName;
-                    new Entry { CCCD = person.CCCD, CMND = person.CMND, fullName = person.fullName, fullName_ascii = person.fullName_ascii, phone = person.phone, state = person.state, personGroup_id = person.personGroup_id, personGroup = person.personGroup, timeCheckin = DateTime.Now }.Save();
+                    new Entry { CCCD = person.CCCD, CMND = person.CMND, cardType = person.cardType, fullName = person.fullName, fullName_ascii = person.fullName_ascii, birthday = person.birthday, gender = person.gender, address = person.address, issueDate = person.issueDate, phone = person.phone, state = person.state, personGroup_id = person.personGroup_id, personGroup = person.personGroup, timeCheckin = DateTime.Now }.Save();
                     OpenDoor(cb_group.Items.OfType<PersonGroup>().FirstOrDefault(g => g.id == person.personGroup_id));
                     return;
                 }

@@ -222,7 +222,7 @@ namespace SmartDoor.SQL
                 state,
                 personGroup,
                 phone,
-                timeCheckin == DateTime.MinValue? "" : timeCheckin.ToString("dd/MM/yyyy hh:mm"),
+                timeCheckin == DateTime.MinValue? "" : timeCheckin.ToString("dd/MM/yyyy HH:mm"),
                 note
             };
 
