@@ -139,4 +139,17 @@ public class DataJobsTests
             Assert.Contains(Enumerable.Range(2, sheet.Dimension.End.Row - 1), r => sheet.Cells[r, 2].Text == "079321" && sheet.Cells[r, 4].Text == "Mai Lan" && sheet.Cells[r, 22].Text == DateTime.Today.ToString("dd/MM/yyyy") + " 15:08");
         }
     }
+
+    [Fact]
+    public void SettingsAreReadButNeverTheLicence()
+    {
+        string ini = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".ini");
+        File.WriteAllText(ini, "[Other]\nethernetBoardPort=1\n[SmartDoor]\nethernetBoardPort=6001\ncameras=a.png, b\nisLicenseActivated=true\nMAX_TRIAL=100000\n");
+        int port = Program.ethernetBoardPort;
+        TGMTini.GetInstance().LoadConfig(ini, "SmartDoor");
+        Assert.Equal(6001, Program.ethernetBoardPort);
+        Assert.Equal(new List<string> { "a.png", "b" }, Program.cameras);
+        Assert.Equal((false, 50), (Program.isLicenseActivated, Program.MAX_TRIAL));
+        Program.ethernetBoardPort = port;
+    }
 }

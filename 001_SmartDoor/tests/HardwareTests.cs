@@ -85,6 +85,28 @@ public class HardwareTests
     }
 
     [Fact]
+    public void ListeningBoardTakesTheBoardsConnectionAndSendsToIt()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        EthernetBoard board = EthernetBoard.GetInstance();
+        board.Listen(IPAddress.Loopback, port);
+        Assert.Equal(BoardState.Listening, board.State);
+        using (var client = new TcpClient())
+        {
+            client.Connect(IPAddress.Loopback, port);
+            SpinWait.SpinUntil(() => board.State == BoardState.Connected, 5000);
+            board.SendAsync(4, true);
+            Assert.Equal(new byte[] { 0x00, 0xF4, 0xFF }, Read(client.GetStream(), 3));
+        }
+        SpinWait.SpinUntil(() => board.State == BoardState.Listening, 5000);
+        Assert.Equal(BoardState.Listening, board.State);
+        board.Stop();
+    }
+
+    [Fact]
     public void RefusedConnectionIsReported()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);

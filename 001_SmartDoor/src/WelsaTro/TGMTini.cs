@@ -32,7 +32,8 @@ namespace WelsaTro
             foreach (var pair in m_values)
             {
                 FieldInfo field = program.GetField(pair.Key, BindingFlags.Static | BindingFlags.Public);
-                if (field == null) continue;
+                // The licence and trial fields are never taken from a setting.
+                if (field == null || field.Name == "isLicenseActivated" || field.Name == "MAX_TRIAL") continue;
                 if (field.FieldType == typeof(List<string>))
                     field.SetValue(null, pair.Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).ToList());
                 else
