@@ -19,12 +19,6 @@ public class ControlTests
         using (var stream = new MemoryStream()) { bmp.Save(stream, System.Drawing.Imaging.ImageFormat.Bmp); return stream.ToArray(); }
     }
 
-    static void Wait(int ms)
-    {
-        DateTime end = DateTime.Now.AddMilliseconds(ms);
-        while (DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(10); }
-    }
-
     [Fact]
     public void BrowseFileHandsBackTheChosenPathAndKeepsItsTextOnCancel()
     {
@@ -96,13 +90,13 @@ public class ControlTests
                 form.Controls.Add(busy);
                 form.Show();
                 var frames = new HashSet<string>();
-                for (int i = 0; i < 8; i++) { Wait(40); frames.Add(Convert.ToBase64String(Pixels(Draw(busy)))); }
+                for (int i = 0; i < 8; i++) { Ui.Pump(() => false, 40); frames.Add(Convert.ToBase64String(Pixels(Draw(busy)))); }
                 Assert.True(frames.Count > 1);
 
                 busy.Enabled = false;
-                Wait(50);
+                Ui.Pump(() => false, 50);
                 byte[] stopped = Pixels(Draw(busy));
-                Wait(150);
+                Ui.Pump(() => false, 150);
                 Assert.Equal(stopped, Pixels(Draw(busy)));
             }
         });

@@ -25,12 +25,6 @@ public class FormJobsTests
         }
     });
 
-    static void Pump(Func<bool> until)
-    {
-        DateTime end = DateTime.Now.AddSeconds(15);
-        while (!until() && DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(20); }
-    }
-
     [Fact]
     public void MainWindowStartsAndOpensTheDoorForAScannedPerson()
     {
@@ -53,7 +47,7 @@ public class FormJobsTests
             Assert.True(peer.Wait(10000));
             NetworkStream stream = peer.Result.GetStream();
             main.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single(b => b.Text == "Camera").PerformClick();
-            Pump(() => { while (stream.DataAvailable) bytes.Add((byte)stream.ReadByte()); return bytes.Count >= 9; });
+            Ui.Pump(() => { while (stream.DataAvailable) bytes.Add((byte)stream.ReadByte()); return bytes.Count >= 9; }, 15000);
             main.Hide();
         });
         EthernetRelay.EthernetBoard.GetInstance().Stop();
@@ -134,7 +128,7 @@ public class FormJobsTests
             Ui.Field<Control>(f, "txt_filePath").Text = input;
             Ui.Answer(DialogResult.OK);
             Ui.Click(f, "btn_import");
-            Pump(() => !f.Visible);
+            Ui.Pump(() => !f.Visible, 15000);
         });
         Person imported = PersonMgr.GetPerson("079901");
         Assert.Equal(("Lý Khoa", "LY KHOA", new DateTime(1990, 3, 5), "0933"), (imported.fullName, imported.fullName_ascii, imported.birthday, imported.phone));

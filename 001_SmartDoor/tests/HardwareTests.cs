@@ -23,6 +23,16 @@ public class HardwareTests
         return path;
     }
 
+    /// <summary>A loopback port that nothing listens on.</summary>
+    static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
     public static byte[] Read(NetworkStream stream, int count)
     {
         stream.ReadTimeout = 10000;
@@ -87,10 +97,7 @@ public class HardwareTests
     [Fact]
     public void ListeningBoardTakesTheBoardsConnectionAndSendsToIt()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = FreePort();
         EthernetBoard board = EthernetBoard.GetInstance();
         board.Listen(IPAddress.Loopback, port);
         Assert.Equal(BoardState.Listening, board.State);
@@ -109,10 +116,7 @@ public class HardwareTests
     [Fact]
     public void RefusedConnectionIsReported()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
+        int port = FreePort();
         var states = new List<BoardState>();
         var ended = new ManualResetEventSlim();
         Action<BoardState, string> onState = (state, detail) => { states.Add(state); if (state == BoardState.Disconnected) ended.Set(); };

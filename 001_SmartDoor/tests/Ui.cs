@@ -61,6 +61,13 @@ static class Ui
         return seen;
     }
 
+    /// <summary>Runs the WinForms messages until the condition holds or the time is up.</summary>
+    public static void Pump(Func<bool> until, int ms)
+    {
+        DateTime end = DateTime.Now.AddMilliseconds(ms);
+        while (!until() && DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(10); }
+    }
+
     public static T Field<T>(object owner, string name) =>
         (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
 

@@ -37,7 +37,7 @@ namespace SmartDoor
             AddButton(bar, "Sửa", (s, e) => EditSelected());
             bar.Controls.Add(cb_group);
             AddButton(bar, "Nhóm", (s, e) => EditGroup());
-            AddButton(bar, "Nhập Excel", (s, e) => { using (var p = new PopupImportPerson()) p.ShowDialog(this); LoadPersons(); });
+            AddButton(bar, "Nhập Excel", (s, e) => { using (var p = new PopupImportPerson()) p.ShowDialog(this); LoadGroups(); LoadPersons(); });
             AddButton(bar, "Xuất Excel", (s, e) => ExportPersons());
             AddButton(bar, "Báo cáo", (s, e) => { if (EntryMgr.GetInstance().ExportExcel(new List<int>(), DateTime.Today, DateTime.Today, "", Sorts.asc, "")) lbl_status.Text = "BaoCao"; });
             AddButton(bar, "Camera", (s, e) => StartCamera());
@@ -67,6 +67,7 @@ namespace SmartDoor
                 EthernetBoard.GetInstance().StateChanged += EthernetBoardMgr.OnBoardStateChanged;
                 EthernetBoard.GetInstance().ConnectAsync(Program.ethernetBoardAddress, Program.ethernetBoardPort);
             }
+            LoadGroups();
             LoadPersons();
         }
 
@@ -89,7 +90,6 @@ namespace SmartDoor
 
         private void LoadPersons()
         {
-            LoadGroups();
             m_persons = PersonMgr.LoadPersons(DateTime.MinValue, DateTime.MinValue, new List<int>(), States.All, txt_search.Text.Trim());
             grid.DataSource = m_persons.Select(p => new { p.id, p.CCCD, p.fullName, p.phone, p.personGroup, p.state }).ToList();
         }
@@ -127,9 +127,9 @@ namespace SmartDoor
                 if (frame == null) return;
                 foreach (TGMT.QR qr in QrScannerMgr.GetInstance().Scan(frame) ?? new TGMT.QR[0])
                 {
+                    if (qr.Text == m_lastCode) return;
                     Person person = PersonMgr.GetPerson(qr.Text);
                     if (person == null) continue;
-                    if (qr.Text == m_lastCode) return;
                     m_lastCode = qr.Text;
                     lbl_status.Text = person.fullName;
                     new Entry { CCCD = person.CCCD, CMND = person.CMND, cardType = person.cardType, fullName = person.fullName, fullName_ascii = person.fullName_ascii, birthday = person.birthday, gender = person.gender, address = person.address, issueDate = person.issueDate, phone = person.phone, state = person.state, personGroup_id = person.personGroup_id, personGroup = person.personGroup, timeCheckin = DateTime.Now }.Save();

@@ -153,13 +153,13 @@ namespace SmartDoor
                 panel.DrawToBitmap(originalBmp, new Rectangle(0, 0, panel.Width, panel.Height));
                 // Mono's DrawToBitmap leaves out the child controls, so each visible one is drawn
                 // again at its place, the bottom of the z-order first.
-                foreach (Control child in panel.Controls.Cast<Control>().Reverse().Where(c => c.Visible && c.Width > 0 && c.Height > 0))
-                    using (Bitmap part = new Bitmap(child.Width, child.Height))
-                    using (Graphics g = Graphics.FromImage(originalBmp))
-                    {
-                        child.DrawToBitmap(part, new Rectangle(0, 0, child.Width, child.Height));
-                        g.DrawImage(part, child.Location);
-                    }
+                using (Graphics g = Graphics.FromImage(originalBmp))
+                    foreach (Control child in panel.Controls.Cast<Control>().Reverse().Where(c => c.Visible && c.Width > 0 && c.Height > 0))
+                        using (Bitmap part = new Bitmap(child.Width, child.Height))
+                        {
+                            child.DrawToBitmap(part, new Rectangle(0, 0, child.Width, child.Height));
+                            g.DrawImage(part, child.Location);
+                        }
 
                 // Tính kích thước mới
                 int newWidth = (int)(panel.Width * scale);
