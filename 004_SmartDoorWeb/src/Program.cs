@@ -1,7 +1,8 @@
 /*
  * Starts the web program: reads config.ini into the settings below, opens the desktop's database
- * file, hands the views their handlers over it and runs WebHost until the process is stopped.
+ * file, hands the views their handlers over it and runs WebHost until Ctrl+C or SIGTERM asks it to stop.
  */
+using System.Runtime.InteropServices;
 using SmartDoor.SQL;
 using WelsaTro;
 
@@ -16,9 +17,14 @@ public static class Program
     {
         TGMTini.GetInstance().LoadConfig(Path.Combine(AppContext.BaseDirectory, "config.ini"), "SmartDoorWeb");
         Configure(databasePath);
+        var stop = new TaskCompletionSource();
+        Action<PosixSignalContext> asked = context => { context.Cancel = true; stop.TrySetResult(); };
+        using var interrupt = PosixSignalRegistration.Create(PosixSignal.SIGINT, asked);
+        using var terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, asked);
         await WebHost.GetInstance().StartAsync(port);
         Console.WriteLine($"SmartDoorWeb on http://localhost:{port}/");
-        await Task.Delay(Timeout.Infinite);
+        await stop.Task;
+        await WebHost.GetInstance().StopAsync();
     }
 
     public static void Configure(string database)
