@@ -1,8 +1,9 @@
 /*
- * The desktop's window jobs, driven through the forms as a user does: the main window starts and
- * opens the door for a scanned person, a person is edited, saved, printed to preview and deleted,
- * a group is added, edited and deleted, persons are imported from and exported to .xlsx, and a
- * picture is taken from the camera view.
+ * The desktop's window jobs, driven through the forms as a user does: the main window starts, lists
+ * a person in the group's colour and, for the scanned person, plays the group's warning and opens
+ * the door, a person is edited, saved, printed to preview and deleted, a group is added, edited and
+ * deleted, persons are imported from and exported to .xlsx, and a picture is taken from the camera
+ * view.
  */
 using System.Net;
 using System.Net.Sockets;
@@ -28,7 +29,14 @@ public class FormJobsTests
     [Fact]
     public void MainWindowStartsAndOpensTheDoorForAScannedPerson()
     {
-        var group = new PersonGroup { name = "Cổng chính", enableRelay3 = true, relay3Duration = 1 };
+        // A player on PATH that notes the file it is given stands for the machine's sound player.
+        string bin = Path.Combine(Path.GetTempPath(), "smartdoor-player-" + Guid.NewGuid().ToString("N")), sound = Path.Combine(bin, "warning.wav");
+        Directory.CreateDirectory(bin);
+        File.WriteAllText(sound, "");
+        File.WriteAllText(Path.Combine(bin, "paplay"), "#!/bin/sh\necho \"$1\" > \"" + bin + "/played\"\n");
+        System.Diagnostics.Process.Start("chmod", "+x " + bin + "/paplay").WaitForExit();
+        Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
+        var group = new PersonGroup { name = "Cổng chính", enableRelay3 = true, relay3Duration = 1, warning = true, soundPath = sound, showColor = true, color = "#00FF00" };
         group.Save();
         new Person { CCCD = "079555", CMND = "", fullName = "Võ Em", fullName_ascii = "Vo Em", personGroup_id = group.id, personGroup = group.name }.Save();
         var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -43,7 +51,8 @@ public class FormJobsTests
         {
             FormMain main = FormMain.GetInstance();
             main.Show();
-            Assert.Contains(Ui.Field<DataGridView>(main, "grid").Rows.Cast<DataGridViewRow>(), r => r.Cells["CCCD"].Value?.ToString() == "079555");
+            DataGridViewRow row = Ui.Field<DataGridView>(main, "grid").Rows.Cast<DataGridViewRow>().Single(r => r.Cells["CCCD"].Value?.ToString() == "079555");
+            Assert.Equal(Color.FromArgb(0, 255, 0).ToArgb(), row.DefaultCellStyle.BackColor.ToArgb());
             Assert.True(peer.Wait(10000));
             NetworkStream stream = peer.Result.GetStream();
             main.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single(b => b.Text == "Camera").PerformClick();
@@ -55,6 +64,8 @@ public class FormJobsTests
         listener.Stop();
         Assert.Equal(new byte[] { 0x00, 0x09, 0xFF, 0x00, 0xF3, 0xFF, 0x00, 0x03, 0xFF }, bytes.Take(9).ToArray());
         Assert.Equal("Võ Em", Assert.Single(EntryMgr.GetEntries(DateTime.Today, DateTime.Today, "079555")).fullName);
+        Assert.True(SpinWait.SpinUntil(() => File.Exists(Path.Combine(bin, "played")), 5000));
+        Assert.Equal(sound, File.ReadAllText(Path.Combine(bin, "played")).Trim());
     }
 
     [Fact]

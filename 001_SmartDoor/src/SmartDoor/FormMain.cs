@@ -2,7 +2,8 @@
  * The main window: opens and migrates the database, lists and searches persons, opens the person,
  * group (new or picked from the list) and import popups, exports persons and today's entries,
  * shows the camera view and scans its frames for QR codes; a code that names a person is recorded
- * as an entry and opens the relays of that person's group.
+ * as an entry, plays the group's warning sound and opens the relays of that person's group; a
+ * group with showColor lists its persons in its colour.
  */
 using EthernetRelay;
 using SmartDoor.Hardware;
@@ -46,6 +47,7 @@ namespace SmartDoor
             Controls.Add(cameraView);
             Controls.Add(bar);
             grid.CellDoubleClick += (s, e) => EditSelected();
+            grid.DataBindingComplete += (s, e) => ColorRows();
             timerScan.Tick += (s, e) => ScanFrame();
             Load += (s, e) => Start();
         }
@@ -86,12 +88,26 @@ namespace SmartDoor
         {
             using (var popup = new PopupPersonGroup(cb_group.SelectedItem as PersonGroup)) popup.ShowDialog(this);
             LoadGroups();
+            LoadPersons();
         }
 
         private void LoadPersons()
         {
             m_persons = PersonMgr.LoadPersons(DateTime.MinValue, DateTime.MinValue, new List<int>(), States.All, txt_search.Text.Trim());
             grid.DataSource = m_persons.Select(p => new { p.id, p.CCCD, p.fullName, p.phone, p.personGroup, p.state }).ToList();
+        }
+
+        private PersonGroup GroupOf(Person person) => cb_group.Items.OfType<PersonGroup>().FirstOrDefault(g => g.id == person.personGroup_id);
+
+        /// <summary>A person whose group has showColor is listed in the group's colour.</summary>
+        private void ColorRows()
+        {
+            for (int i = 0; i < grid.Rows.Count && i < m_persons.Count; i++)
+            {
+                PersonGroup group = GroupOf(m_persons[i]);
+                if (group != null && group.showColor)
+                    grid.Rows[i].DefaultCellStyle.BackColor = ColorTranslator.FromHtml(group.color);
+            }
         }
 
         private void EditSelected()
@@ -133,7 +149,9 @@ namespace SmartDoor
                     m_lastCode = qr.Text;
                     lbl_status.Text = person.fullName;
                     new Entry { CCCD = person.CCCD, CMND = person.CMND, cardType = person.cardType, fullName = person.fullName, fullName_ascii = person.fullName_ascii, birthday = person.birthday, gender = person.gender, address = person.address, issueDate = person.issueDate, phone = person.phone, state = person.state, personGroup_id = person.personGroup_id, personGroup = person.personGroup, timeCheckin = DateTime.Now }.Save();
-                    OpenDoor(cb_group.Items.OfType<PersonGroup>().FirstOrDefault(g => g.id == person.personGroup_id));
+                    PersonGroup group = GroupOf(person);
+                    if (group != null && group.warning) WelsaTro.TGMTsound.PlaySoundAsync(group.soundPath);
+                    OpenDoor(group);
                     return;
                 }
                 m_lastCode = null;

@@ -66,7 +66,11 @@ namespace SmartDoor
 
         private void panel1_DoubleClick(object sender, EventArgs e)
         {
-           
+            using (ColorDialog dialog = new ColorDialog { Color = panelColor1.BackColor })
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                    panelColor1.BackColor = dialog.Color;
+            }
         }
 
         private void btn_save_Click(object sender, EventArgs e)
