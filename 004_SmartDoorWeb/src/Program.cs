@@ -1,6 +1,7 @@
 /*
  * Starts the web program: reads config.ini into the settings below, opens the desktop's database
- * file, hands the views their handlers over it and runs WebHost until Ctrl+C or SIGTERM asks it to stop.
+ * file, hands the views their handlers over it and runs WebHost until Ctrl+C or SIGTERM asks it
+ * to stop.
  */
 using System.Runtime.InteropServices;
 using SmartDoor.SQL;
