@@ -3,6 +3,7 @@
  * red and raises Click, ProcessingControl turns while enabled only, and the library's other controls
  * show and keep their values.
  */
+using System.Drawing.Drawing2D;
 using RalbeLix;
 
 public class ControlTests
@@ -72,6 +73,10 @@ public class ControlTests
                 danger.Click += (s, e) => clicks++;
                 danger.PerformClick();
                 Assert.Equal(1, clicks);
+                danger.Enabled = false;
+                danger.PerformClick();
+                Assert.Equal(1, clicks);
+                danger.Enabled = true;
                 Color red = Draw(danger).GetPixel(10, 17), blue = Draw(normal).GetPixel(10, 17);
                 Assert.True(red.R > 200 && red.B < 150, red.ToString());
                 Assert.True(blue.B > blue.R, blue.ToString());
@@ -130,6 +135,16 @@ public class ControlTests
                 select.Items.AddRange(new[] { "Kho", "Văn phòng" });
                 select.SelectAll();
                 Assert.Equal(new[] { "Kho", "Văn phòng" }, select.GetSelected());
+                // In single-select mode a second click on the checked entry keeps it selected.
+                var single = new RalbeLix.Controls.SelectBox { MultiSelect = false, Items = { "Kho", "Văn phòng" } };
+                form.Controls.Add(single);
+                for (int i = 0; i < 2; i++) { Ui.Click(single, "label"); ((ToolStripMenuItem)Ui.Field<ContextMenuStrip>(single, "_menu").Items[0]).PerformClick(); }
+                Assert.Equal(new[] { "Kho" }, single.GetSelected());
+                // A transparent fill is painted, also after the text box is disabled and enabled again.
+                number.BackgroundColor = text.BackgroundColor = Color.Transparent;
+                text.Enabled = false;
+                text.Enabled = true;
+                using (GraphicsPath path = new RoundedRectangleF(100, 50, 4, 10, 10).Path) Assert.Equal(new Rectangle(10, 10, 99, 49), Rectangle.Round(path.GetBounds()));
                 foreach (Control c in form.Controls) using (Bitmap bmp = Draw(c)) Assert.True(bmp.Width > 0);
             }
         });

@@ -22,12 +22,21 @@ public class DataJobsTests
         Assert.Contains(PersonMgr.LoadPersons(DateTime.MinValue, DateTime.MinValue, new List<int>(), States.All, "Nguyen Van"), p => p.CCCD == "079001");
         Assert.Contains(PersonMgr.LoadPersons(DateTime.Today, DateTime.Today, new List<int> { -1 }, States.All, ""), p => p.CCCD == "079001");
 
+        // An edited ID number is saved on the person's own row.
         found.phone = "0909";
+        found.CCCD = "079011";
         found.Save();
-        Assert.Equal("0909", PersonMgr.FindPersonByCCCD("079001").phone);
+        Assert.Equal("0909", PersonMgr.FindPersonByCCCD("079011").phone);
+        Assert.Null(PersonMgr.GetPerson("079001"));
+
+        // A person read from a JSON document is stored, and listed without an unaccented name.
+        var imported = new Person(Newtonsoft.Json.Linq.JObject.Parse("{\"cmnd\": \"079003\", \"fullName\": \"Đinh Hòa\"}"));
+        imported.Save();
+        Assert.Equal("Đinh Hòa", PersonMgr.GetPerson("079003").fullName);
+        Assert.Null(imported.ToArray(1)[3]);
 
         Assert.Equal(1, found.Delete());
-        Assert.Null(PersonMgr.GetPerson("079001"));
+        Assert.Null(PersonMgr.GetPerson("079011"));
         Assert.DoesNotContain(PersonMgr.LoadPersons(DateTime.MinValue, DateTime.MinValue, new List<int>(), States.All, "079001"), p => true);
     }
 
@@ -58,12 +67,16 @@ public class DataJobsTests
     public void EntryIsRecordedListedCountedAndDeleted()
     {
         int before = EntryMgr.CountTotalEntry();
-        new Entry { CCCD = "123", CMND = "", fullName = "Lê Cường", fullName_ascii = "Le Cuong", timeCheckin = DateTime.Now }.Save();
+        // Saved again after an edit, the new entry updates its own row.
+        var recorded = new Entry { CCCD = "0123", CMND = "", fullName = "Lê Cường", fullName_ascii = "Le Cuong", timeCheckin = DateTime.Now };
+        recorded.Save();
+        recorded.note = "ra muộn";
+        recorded.Save();
         Assert.Equal(before + 1, EntryMgr.CountTotalEntry());
         Entry entry = Assert.Single(EntryMgr.GetEntries(DateTime.Today, DateTime.Today, "Cuong"));
-        Assert.Equal("123", entry.CCCD);
+        Assert.Equal(("0123", "ra muộn"), (entry.CCCD, entry.note));
 
-        Assert.Equal(1, EntryMgr.DeleteEntrys(123));
+        Assert.Equal(1, EntryMgr.DeleteEntrys("0123"));
         Assert.Empty(EntryMgr.GetEntries(DateTime.MinValue, DateTime.MinValue, "Cuong"));
         Assert.Equal(before + 1, EntryMgr.CountTotalEntry());
     }
@@ -72,7 +85,7 @@ public class DataJobsTests
     public void AppearanceIsListedCountedAndDeleted()
     {
         var cmd = new System.Data.SQLite.SQLiteCommand("INSERT INTO Appear(CCCD, fullName, fullName_ascii, state, personGroup_id, timeCheckin) VALUES(@c, @n, @a, @s, -1, @t)", TGMTsqlite.GetInstance().GetConnection());
-        cmd.Parameters.AddWithValue("@c", "456");
+        cmd.Parameters.AddWithValue("@c", "0456");
         cmd.Parameters.AddWithValue("@n", "Phạm Dung");
         cmd.Parameters.AddWithValue("@a", "Pham Dung");
         cmd.Parameters.AddWithValue("@s", States.Vao);
@@ -85,7 +98,7 @@ public class DataJobsTests
         Assert.Equal(appear.CCCD, AppearMgr.GetAppear(appear.AppearID.ToString()).CCCD);
         Assert.Empty(AppearMgr.GetAppears(new List<int>(), DateTime.MinValue, DateTime.MinValue, States.Ra, "Dung"));
 
-        Assert.Equal(1, AppearMgr.DeleteAppears(456));
+        Assert.Equal(1, AppearMgr.DeleteAppears("0456"));
         Assert.Empty(AppearMgr.GetAppears(new List<int>(), DateTime.MinValue, DateTime.MinValue, States.All, "Dung"));
     }
 
@@ -115,6 +128,13 @@ public class DataJobsTests
         Assert.Equal("Gate Guard", UserMgr.GetUser("guard").FullName);
         Assert.Contains(UserMgr.LoadUserList("Gate"), u => u.Email == "guard");
         Assert.Null(UserMgr.GetUser("nobody"));
+
+        // Text with curly braces is inserted and updated as it is.
+        Assert.True(new User { Email = "night", FullName = "Night {Guard}", Phone = "", Password = "p{0}", Level = "User", Status = "Active" }.Insert());
+        User night = UserMgr.GetUser("night");
+        night.Password = "{1}q";
+        night.Update();
+        Assert.Equal(("Night {Guard}", "{1}q"), (UserMgr.GetUser("night").FullName, UserMgr.GetUser("night").Password));
     }
 
     [Fact]

@@ -127,11 +127,14 @@ public class FormJobsTests
     {
         string dir = Path.GetDirectoryName(HardwareTests.QrImage("x"));
         string input = Path.Combine(dir, "import.xlsx");
+        new Person { CCCD = "079902", CMND = "", fullName = "Tô Minh", fullName_ascii = "To Minh", personGroup_id = -1, issueDate = new DateTime(2020, 2, 1) }.Save();
         using (var package = new ExcelPackage(new FileInfo(input)))
         {
             ExcelWorksheet sheet = package.Workbook.Worksheets.Add("Sheet1");
             sheet.Cells["D3"].Value = "079901"; sheet.Cells["E3"].Value = "Lý Khoa"; sheet.Cells["H3"].Value = "05/03/1990"; sheet.Cells["I3"].Value = "0933"; sheet.Cells["Y3"].Value = "Kỹ thuật";
             sheet.Cells["E4"].Value = "No card";
+            // A person already stored, whose issue date the sheet shows in another format.
+            sheet.Cells["D5"].Value = "079902"; sheet.Cells["S5"].Value = "2020-02-01";
             package.Save();
         }
         Show(() => new PopupImportPerson(), f =>
@@ -144,6 +147,7 @@ public class FormJobsTests
         Person imported = PersonMgr.GetPerson("079901");
         Assert.Equal(("Lý Khoa", "LY KHOA", new DateTime(1990, 3, 5), "0933"), (imported.fullName, imported.fullName_ascii, imported.birthday, imported.phone));
         Assert.Equal(imported.personGroup_id, PersonGroupMgr.FindPersonGroup("Kỹ thuật").id);
+        Assert.Equal(new DateTime(2020, 2, 1), PersonMgr.GetPerson("079902").issueDate);
 
         string output = Path.Combine(dir, "export.xlsx");
         Assert.True(PersonMgr.ExportExcel(PersonMgr.LoadPersons(DateTime.MinValue, DateTime.MinValue, new List<int>(), States.All, "079901"), output, "asc"));

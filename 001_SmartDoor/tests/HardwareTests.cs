@@ -48,6 +48,16 @@ public class HardwareTests
         Assert.Equal("079123456789", Assert.Single(QrScannerMgr.GetInstance().Scan(QrImage("079123456789"))).Text);
         using (var blank = new Bitmap(200, 200)) Assert.Empty(QrScannerMgr.GetInstance().Scan(blank));
         Assert.Null(QrScannerMgr.GetInstance().Scan("/no/such.png"));
+
+        // A scan still running over a Reset frees no slot of the new pool that another scan holds.
+        var pool = new QrScannerMgr { MaxReader = 1 };
+        var scan = Task.Run(() => { using (var large = new Bitmap(3000, 3000)) pool.Scan(large); });
+        Assert.True(SpinWait.SpinUntil(() => pool._frees.Count == 1 && !pool._frees[0].Get(), 10000));
+        pool.Reset();
+        pool.MaxReader = 1;
+        pool._frees[0].Set(false);
+        scan.Wait();
+        Assert.False(pool._frees[0].Get());
     }
 
     [Fact]

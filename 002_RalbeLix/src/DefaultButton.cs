@@ -159,7 +159,7 @@ namespace RalbeLix {
                 Color gInactiveB = Color.FromArgb(210, 210, 210);
                 using (System.Drawing.Drawing2D.LinearGradientBrush gBrush = new System.Drawing.Drawing2D.LinearGradientBrush(gRectangle, gInactiveA, gInactiveB, 90)) {
                     e.Graphics.FillPath(gBrush, roundedRect.Path);
-                    e.Graphics.DrawPath(new Pen(gBrush), roundedRect.Path);
+                    using (Pen gPen = new Pen(gBrush)) e.Graphics.DrawPath(gPen, roundedRect.Path);
                 }
             }
 
@@ -324,10 +324,10 @@ namespace RalbeLix {
         }
         /// <summary>
         /// Gives a form's AcceptButton or CancelButton key handling a way to raise Click without a
-        /// mouse event.
+        /// mouse event, while the button is enabled and visible.
         /// </summary>
         public void PerformClick() {
-            OnClick(EventArgs.Empty);
+            if (Enabled && Visible) OnClick(EventArgs.Empty);
         }
 
     }

@@ -240,11 +240,26 @@ namespace RalbeLix
 			this.ValueChanged?.Invoke(this, e);
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			base.Dispose(disposing);
+			if (disposing)
+			{
+				_pen.Dispose();
+				_shape?.Dispose();
+				_innerRect?.Dispose();
+				_btnMinus.Font.Dispose();
+				_btnPlus.Font.Dispose();
+			}
+		}
+
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
 			// The outline spans the full size, while the fill path is inset by half a pixel so it
 			// sits inside the pen stroke.
+			_shape?.Dispose();
+			_innerRect?.Dispose();
 			_shape = new RoundedRectangleF(Width, Height, _radius, 0f, 0f).Path;
 			_innerRect = new RoundedRectangleF(Width - 0.5f, Height - 0.5f, _radius, 0.5f, 0.5f).Path;
 			// Layout is redone here as well, so a changed Radius reaches the button regions on the
@@ -257,7 +272,11 @@ namespace RalbeLix
 				{
 					e.Graphics.FillPath(brush, _innerRect);
 				}
-				box.BackColor = backgroundColor;
+				// A TextBox does not take a transparent BackColor, so the box then keeps its colour.
+				if (backgroundColor != Color.Transparent)
+				{
+					box.BackColor = backgroundColor;
+				}
 			}
 			else
 			{

@@ -41,11 +41,11 @@ namespace RalbeLix
 
             // Each corner arc sits in a square of side 2 * radius.
             RectangleF rectTopLeft = new RectangleF(x, y, 2f * radius, 2F * radius);
-            // Right and bottom squares are placed from width and height minus one. With width 135
-            // and radius 4, the top-right square starts at x 126 and ends at 134.
-            RectangleF rectTopRight = new RectangleF(width - 2F * radius - 1, y, 2f * radius, 2F * radius);
-            RectangleF rectBottomLeft = new RectangleF(x, height - 2F * radius - 1, 2f * radius, 2F * radius);
-            RectangleF rectBottomRight = new RectangleF(width - 2F * radius - 1, height - 2F * radius - 1, 2f * radius, 2F * radius);
+            // Right and bottom squares are placed from the right and bottom edges minus one. With x
+            // 0, width 135 and radius 4, the top-right square starts at x 126 and ends at 134.
+            RectangleF rectTopRight = new RectangleF(x + width - 2F * radius - 1, y, 2f * radius, 2F * radius);
+            RectangleF rectBottomLeft = new RectangleF(x, y + height - 2F * radius - 1, 2f * radius, 2F * radius);
+            RectangleF rectBottomRight = new RectangleF(x + width - 2F * radius - 1, y + height - 2F * radius - 1, 2f * radius, 2F * radius);
 
             // The arcs go clockwise from top-left; CloseAllFigures joins them with straight edges.
             grPath.AddArc(rectTopLeft, 180, 90);

@@ -196,8 +196,9 @@ namespace RalbeLix
             // the grey fill.
             box.Visible = Enabled;
             // Restores the stored background on re-enable, including any BackgroundColor change
-            // made while disabled.
-            box.BackColor = Enabled ? backgroundColor : Color.Gainsboro;
+            // made while disabled; a transparent one, which the box cannot take, is skipped.
+            if (!Enabled || backgroundColor != Color.Transparent)
+                box.BackColor = Enabled ? backgroundColor : Color.Gainsboro;
             Invalidate();
         }
 

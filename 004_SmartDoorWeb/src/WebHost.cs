@@ -101,7 +101,11 @@ public sealed class WebHost
 
         WebApplication app = builder.Build();
 
-        app.UseDeveloperExceptionPage();
+        // Stack traces are shown only while developing; elsewhere an unhandled error is a bare 500.
+        if (app.Environment.IsDevelopment())
+        {
+            app.UseDeveloperExceptionPage();
+        }
         try
         {
             // Static files come before authentication, so /static needs no sign-in.

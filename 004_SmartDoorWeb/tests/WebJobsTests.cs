@@ -80,6 +80,11 @@ public class WebJobsTests : IClassFixture<WebFixture>
         var added = await Json(await client.PostAsJsonAsync("/api/person/add/", new { fullName = "Trần Thị Bình", CCCD = "079", personGroup_id = "1" }));
         int id = added.GetProperty("id").GetInt32();
         await client.PostAsJsonAsync("/api/person/add/", new { fullName = "Lê Văn C", CCCD = "080" });
+        // A failure inside the handler (this database has no note column) reaches the client as a
+        // bare 500, without the server's stack trace.
+        var failed = await client.PostAsJsonAsync("/api/person/add/", new { fullName = "Ngô D", CCCD = "081", note = "x" });
+        Assert.Equal(HttpStatusCode.InternalServerError, failed.StatusCode);
+        Assert.DoesNotContain("SQLite", await failed.Content.ReadAsStringAsync());
 
         // Accent-free search finds the accented name; the group filter and paging apply.
         var found = await Json(await client.GetAsync("/api/person/?search=tran%20thi&groupIDs=1&contentPerPage=1"));

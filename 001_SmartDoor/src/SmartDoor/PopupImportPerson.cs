@@ -152,13 +152,11 @@ namespace SmartDoor
                     o.nation = ms_quoctich;
                     o.address = ms_diachithuongtru;
                     o.partner = ms_hovotenchong;
-                    // An empty issue date leaves the stored value alone. A non-empty one that
-                    // fails to parse stores DateTime.MinValue, because TryParseExact outputs that
-                    // on failure.
+                    // An empty issue date, or one in another format, leaves the stored value alone.
                     if (ms_ngaycapcccd != "")
                     {
-                        DateTime.TryParseExact(ms_ngaycapcccd, Dates.ddMMyyyy, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out DateTime issueDate);
-                        o.issueDate = issueDate;
+                        if (DateTime.TryParseExact(ms_ngaycapcccd, Dates.ddMMyyyy, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out DateTime issueDate))
+                            o.issueDate = issueDate;
                     }
                     o.issuePlace = ms_noicapcccd;
                     // Creation time is filled only while it is still DateTime.MinValue, so a

@@ -110,6 +110,7 @@ namespace SmartDoor
             formPrint.Location = new System.Drawing.Point(-2000, -2000);
             formPrint.Show(); formPrint.Refresh(); Application.DoEvents();
 
+            panelBitmap?.Dispose();
             panelBitmap = Util.GetHighResPanelBitmap(formPrint.panel1, 300);
             formPrint.Close();
 
@@ -122,10 +123,10 @@ namespace SmartDoor
             // attach it more than once.
             printDocument.PrintPage += PrintDocument_PrintPage;
 
-            PrintPreviewDialog previewDialog = new PrintPreviewDialog { Document = printDocument };
+            using (PrintPreviewDialog previewDialog = new PrintPreviewDialog { Document = printDocument })
             if (previewDialog.ShowDialog() == DialogResult.OK)
             {
-                PrintDialog printDialog = new PrintDialog { Document = printDocument };
+                using (PrintDialog printDialog = new PrintDialog { Document = printDocument })
                 if (printDialog.ShowDialog() == DialogResult.OK)
                 {
                     printDocument.Print();
@@ -222,6 +223,7 @@ namespace SmartDoor
             txt_DateOfBirth.Text = m_person.birthday.ToString("dd/MM/yyyy");
 
             rd_male.Checked = (m_person.gender == "Nam");
+            rd_female.Checked = (m_person.gender == "Nữ");
 
             txt_ExpiredDate.Text = m_person.expiredDate.ToString("dd/MM/yyyy");
             txt_IssueDate.Text = m_person.issueDate.ToString("dd/MM/yyyy");

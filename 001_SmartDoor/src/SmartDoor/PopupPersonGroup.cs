@@ -80,16 +80,15 @@ namespace SmartDoor
                 MessageBox.Show("Vui lòng nhập tên nhóm");
                 return;
             }
+            // New and edited groups go through the name lookup; an edit may keep its own name.
+            var check=PersonGroupMgr.FindPersonGroup(txt_name.Text);
+            if(check !=null && check.id != _group?.id)
+            {
+                MessageBox.Show("Đã có phân nhóm tên "+check.name, "Thông báo", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return;
+            }
             if (_group == null)
             {
-                // Only new groups go through the name lookup. An edit overwrites its own record
-                // without this check.
-                var check=PersonGroupMgr.FindPersonGroup(txt_name.Text);
-                if(check !=null)
-                {
-                    MessageBox.Show("Đã có phân nhóm tên "+check.name, "Thông báo", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                    return;
-                }
                 _group = new PersonGroup();
             }    
             _group.name = txt_name.Text;

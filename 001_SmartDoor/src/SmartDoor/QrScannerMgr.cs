@@ -30,9 +30,12 @@ namespace SmartDoor
 
         public static QrScannerMgr GetInstance()
         {
-            if (m_instance == null)
+            lock (_locker)
             {
-                m_instance = new QrScannerMgr();
+                if (m_instance == null)
+                {
+                    m_instance = new QrScannerMgr();
+                }
             }
             return m_instance;
         }
@@ -42,8 +45,11 @@ namespace SmartDoor
         /// </summary>
         public void Reset()
         {
-            this._readers.Clear();
-            this._frees.Clear();
+            lock (_locker)
+            {
+                this._readers.Clear();
+                this._frees.Clear();
+            }
         }
 
         /// <summary>
@@ -56,10 +62,10 @@ namespace SmartDoor
                 return null;
             }
 
-            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(filePath);
-            TGMT.QR[] results = this.Scan(bmp);
-            bmp.Dispose();
-            return results;
+            using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(filePath))
+            {
+                return this.Scan(bmp);
+            }
         }
 
         public TGMT.QR[] Scan(System.Drawing.Bitmap bmp)
@@ -107,9 +113,9 @@ namespace SmartDoor
             {
                 lock (_locker)
                 {
-                    // The index is checked against the current list size before the flag is set
-                    // back.
-                    if (free_idx >= 0 && free_idx < this._frees.Count)
+                    // The flag is set back only while the slot still holds this scanner, so a
+                    // release after Reset frees no slot that another thread has claimed since.
+                    if (free_idx >= 0 && free_idx < this._frees.Count && this._readers[free_idx] == reader)
                     {
                         this._frees[free_idx].Set(true);
                     }

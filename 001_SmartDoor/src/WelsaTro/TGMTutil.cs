@@ -279,11 +279,11 @@ namespace WelsaTro
             // Substring throws.
             return Guid.NewGuid().ToString("N").Substring(0, length);
         }
+        private static readonly Random rnd = new Random();
         public static double RandomDouble(int v1, int v2)
         {
-            Random rnd = new Random();
-            // Scales NextDouble's [0,1) into [v1,v2): v1=2, v2=5 and a draw of 0.5 give 3.5. A new
-            // Random is made on each call.
+            // Scales NextDouble's [0,1) into [v1,v2): v1=2, v2=5 and a draw of 0.5 give 3.5. One
+            // Random serves every call, so calls in quick succession differ.
             return (double)rnd.NextDouble() * ((double)v2 - (double)v1) + (double)v1;
         }
         public static string GetCurrentDateTime(bool removeSpecialCharacter)

@@ -138,6 +138,8 @@ namespace RalbeLix.Controls
 
             // The outer path is used for the border and the inner path, offset by half a pixel,
             // for the fill.
+            shape?.Dispose();
+            innerRect?.Dispose();
             shape = new RoundedRectangleF(Width, Height, radius).Path;
             innerRect = new RoundedRectangleF(Width - 0.5f, Height - 0.5f, radius, 0.5f, 0.5f).Path;
 
@@ -157,23 +159,26 @@ namespace RalbeLix.Controls
             btn.Location = new Point(this.ClientSize.Width - btn.Width - this.Padding.Right, Padding.Top);
 
             e.Graphics.SmoothingMode = SmoothingMode.HighQuality; //smooth border
-            Graphics graph = Graphics.FromImage(new Bitmap(this.Width, this.Height)); //Make graphic object that won't dispose at end of method invokation.
-            Pen borderPen = new Pen(m_borderColor);
-            e.Graphics.DrawPath(borderPen, shape);
-            
-            // A disabled box is filled light grey instead of BackgroundColor.
-            if (Enabled)
+            using (Bitmap canvas = new Bitmap(this.Width, this.Height))
+            using (Graphics graph = Graphics.FromImage(canvas)) // Disposed with its bitmap at the end of this paint.
+            using (Pen borderPen = new Pen(m_borderColor))
             {
-                using (SolidBrush br = new SolidBrush(BackgroundColor))
+                e.Graphics.DrawPath(borderPen, shape);
+
+                // A disabled box is filled light grey instead of BackgroundColor.
+                if (Enabled)
                 {
-                    e.Graphics.FillPath(br, innerRect);
+                    using (SolidBrush br = new SolidBrush(BackgroundColor))
+                    {
+                        e.Graphics.FillPath(br, innerRect);
+                    }
                 }
-            }
-            else
-            {
-                using (SolidBrush br = new SolidBrush(Color.LightGray))
+                else
                 {
-                    e.Graphics.FillPath(br, innerRect);
+                    using (SolidBrush br = new SolidBrush(Color.LightGray))
+                    {
+                        e.Graphics.FillPath(br, innerRect);
+                    }
                 }
             }
 
@@ -347,6 +352,11 @@ namespace RalbeLix.Controls
                         // item-click closes in multi-select mode.
                         if (!MultiSelect)
                             _menu.Close();
+                    }
+                    else if (!MultiSelect && !_menu.Items.OfType<ToolStripMenuItem>().Any(other => other.Checked))
+                    {
+                        // Clicking the checked entry in single-select mode keeps it checked.
+                        dropItem.Checked = true;
                     }
                     else
                     {

@@ -313,9 +313,9 @@ namespace SmartDoor.SQL
         /// skips those rows through its isDeleted='0' filter. The result is whatever
         /// ExecuteNonQuery reports.
         /// </summary>
-        public static int DeleteAppears(int CCCD)
+        public static int DeleteAppears(string CCCD)
         {
-            String query = String.Format("UPDATE Appear set isDeleted='1' where CCCD='{0}'", CCCD);
+            String query = String.Format("UPDATE Appear set isDeleted='1' where CCCD='{0}'", SqlText.Escape(CCCD));
 
             return WelsaTro.TGMTsqlite.GetInstance().ExecuteNonQuery(query);
         }

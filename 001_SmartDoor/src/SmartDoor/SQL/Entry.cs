@@ -176,7 +176,9 @@ namespace SmartDoor.SQL
             sqCommand.Parameters.AddWithValue("@percent", percent);
             sqCommand.Parameters.AddWithValue("@note", note);
             // No exception is caught here, so database errors reach the caller.
-            sqCommand.ExecuteNonQuery();
+            using (sqCommand) sqCommand.ExecuteNonQuery();
+            // A new entry takes the id its row got, so a later Save updates that row.
+            if (id == -1) id = (int)WelsaTro.TGMTsqlite.GetInstance().GetConnection().LastInsertRowId;
 
         }
         /// <summary>

@@ -266,9 +266,9 @@ namespace SmartDoor.SQL
         /// <summary>
         /// Marks every Entry row with this CCCD as deleted and leaves the row in the table.
         /// </summary>
-        public static int DeleteEntrys(int CCCD)
+        public static int DeleteEntrys(string CCCD)
         {
-            String query = String.Format("UPDATE Entry set isDeleted='1' where CCCD='{0}'", CCCD);
+            String query = String.Format("UPDATE Entry set isDeleted='1' where CCCD='{0}'", SqlText.Escape(CCCD));
 
             return WelsaTro.TGMTsqlite.GetInstance().ExecuteNonQuery(query);
         }

@@ -1,7 +1,7 @@
 /*
  * Maps a record of the Person table onto fields. A Person is filled from a database row, from a
  * JSON document in MongoDB extended form, or field by field. Save inserts it when id is -1 and
- * otherwise updates the row with the same CCCD. Delete only flags the row. GetExpectedColumns
+ * otherwise updates the row with the same id. Delete only flags the row. GetExpectedColumns
  * turns the public fields into the column list that Util.EnsureTableFields adds to the database.
  */
 using Newtonsoft.Json.Linq;
@@ -116,11 +116,12 @@ namespace SmartDoor.SQL
 
         /// <summary>
         /// Only pk, CCCD, CMND, fullName, birthday, gender, address, issueDate and personGroup are
-        /// filled; the other strings stay null and id stays 0. The single cmnd value is copied into
-        /// both CCCD and CMND.
+        /// filled; the other strings stay null and id is -1, so Save inserts it. The single cmnd
+        /// value is copied into both CCCD and CMND.
         /// </summary>
         public Person(JObject obj)
         {
+            this.id = -1;
             this.pk = obj?.SelectToken("_id.$oid")?.ToString() ?? "";
             this.CCCD = obj.GetValue("cmnd")?.ToString() ?? "";
             this.CMND = this.CCCD;
@@ -166,8 +167,8 @@ namespace SmartDoor.SQL
             }
 
             SQLiteCommand command;
-            // INSERT for new objects. The UPDATE branch matches on CCCD rather than id, so it
-            // changes every row whose CCCD equals this object's current CCCD.
+            // INSERT for new objects. The UPDATE branch matches on id, so the CCCD itself can be
+            // edited.
             if (id == -1)
             {
                 command = new SQLiteCommand(@"
@@ -222,7 +223,7 @@ namespace SmartDoor.SQL
                     personGroup_id=@personGroup_id,
                     personGroup=@personGroup,
                     note=@note
-                WHERE CCCD=@CCCD", TGMTsqlite.GetInstance().GetConnection());
+                WHERE id=@id", TGMTsqlite.GetInstance().GetConnection());
             }
             command.Parameters.AddWithValue("@CCCD", this.CCCD);
             command.Parameters.AddWithValue("@CMND", this.CMND);
@@ -260,7 +261,9 @@ namespace SmartDoor.SQL
             command.Parameters.AddWithValue("@personGroup_id", this.personGroup_id);
             command.Parameters.AddWithValue("@personGroup", this.personGroup);
             command.Parameters.AddWithValue("@note", this.note);
-            command.ExecuteNonQuery();
+            command.Parameters.AddWithValue("@id", this.id);
+            using (command) command.ExecuteNonQuery();
+            if (id == -1) id = (int)TGMTsqlite.GetInstance().GetConnection().LastInsertRowId;
         }
 
         /// <summary>
@@ -286,7 +289,7 @@ namespace SmartDoor.SQL
                 STT.ToString(),
                 this.CCCD == "" ? null : this.CCCD,
                 this.fullName == "" ? null : this.fullName,
-                this.fullName_ascii == "" ? null : this.fullName_ascii.ToUpper(),
+                string.IsNullOrEmpty(this.fullName_ascii) ? null : this.fullName_ascii.ToUpper(),
                 this.gender == "" ? null : this.gender,
                 this.birthday == DateTime.MinValue ? "" : this.birthday.ToString(Dates.ddMMyyyy),
                 this.phone == "" ? null : this.phone,

@@ -46,7 +46,7 @@ namespace SmartDoor.SQL
         /// </summary>
         public static PersonGroup FindPersonGroup(string personGroup)
         {
-            string sql = string.Format($"select * from PersonGroup where isDeleted='0' and name='" + SqlText.Escape(personGroup) + "'");
+            string sql = $"select * from PersonGroup where isDeleted='0' and name='" + SqlText.Escape(personGroup) + "'";
             DataSet ds = WelsaTro.TGMTsqlite.GetInstance().LoadData(sql);
             if (ds is null) return null;
 

@@ -122,13 +122,13 @@ namespace SmartDoor.SQL
         /// </summary>
         void UpdatePerson(string personID)
         {
-            string sql = string.Format($"UPDATE Person set timeUpdate='{DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")}' where personID='{SqlText.Escape(personID)}'");
+            string sql = $"UPDATE Person set timeUpdate='{DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")}' where personID='{SqlText.Escape(personID)}'";
             TGMTsqlite.GetInstance().ExecuteNonQuery(sql);
 
         }
         void GetLastTimeAppear(string personID)
         {
-            string sql = string.Format($"select timeUpdate from Person where personID='{SqlText.Escape(personID)}'");
+            string sql = $"select timeUpdate from Person where personID='{SqlText.Escape(personID)}'";
             DataSet ds = WelsaTro.TGMTsqlite.GetInstance().LoadData(sql);
             if (ds is null) return ;
 
@@ -157,7 +157,7 @@ namespace SmartDoor.SQL
         /// </summary>
         public static Person GetPerson(string search)
         {
-            string sql = string.Format($"select * from Person where (CCCD = '" + SqlText.Escape(search) + "'or CMND = '" + SqlText.Escape(search) + "') and isDeleted='0'");
+            string sql = $"select * from Person where (CCCD = '" + SqlText.Escape(search) + "'or CMND = '" + SqlText.Escape(search) + "') and isDeleted='0'";
             DataSet ds = WelsaTro.TGMTsqlite.GetInstance().LoadData(sql);
             if (ds is null) return null;
 
@@ -221,7 +221,7 @@ namespace SmartDoor.SQL
         {
             if (CCCD == "") return null;
             string safe = SqlText.Escape(CCCD);
-            string sql = string.Format($"select * from Person where (CCCD like '%" + safe + "%'or phone like '%" + safe + "%'or fullName like '%" + safe + "%') and isDeleted='0'");
+            string sql = $"select * from Person where (CCCD like '%" + safe + "%'or phone like '%" + safe + "%'or fullName like '%" + safe + "%') and isDeleted='0'";
             DataSet ds = WelsaTro.TGMTsqlite.GetInstance().LoadData(sql);
             if (ds is null) return null;
 
@@ -237,7 +237,7 @@ namespace SmartDoor.SQL
         {
             if (CMND == "") return null;
             string safe = SqlText.Escape(CMND);
-            string sql = string.Format($"select * from Person where (CMND like '%" + safe + "%'or phone like '%" + safe + "%'or fullName like '%" + safe + "%') and isDeleted='0'");
+            string sql = $"select * from Person where (CMND like '%" + safe + "%'or phone like '%" + safe + "%'or fullName like '%" + safe + "%') and isDeleted='0'";
             DataSet ds = WelsaTro.TGMTsqlite.GetInstance().LoadData(sql);
             if (ds is null) return null;
 
@@ -355,11 +355,11 @@ namespace SmartDoor.SQL
                 Person p = new Person(dt.Rows[i]);
                 // Deletes by CCCD rather than by row id, so every Person row with that CCCD goes,
                 // followed by its Appear rows. The Appear count is not added to the result.
-                sql = string.Format($"Delete from Person where (CCCD='" + SqlText.Escape(p.CCCD) + "')");
+                sql = $"Delete from Person where (CCCD='" + SqlText.Escape(p.CCCD) + "')";
                 nRowEffected += TGMTsqlite.GetInstance().ExecuteNonQuery(sql);
 
 
-                sql = string.Format($"Delete from Appear where (CCCD='" + SqlText.Escape(p.CCCD) + "')");
+                sql = $"Delete from Appear where (CCCD='" + SqlText.Escape(p.CCCD) + "')";
                 TGMTsqlite.GetInstance().ExecuteNonQuery(sql) ;
 
                 // The folder name comes from Util.ConvertDirName on CCCD and full name under

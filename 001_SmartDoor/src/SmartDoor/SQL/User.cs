@@ -85,7 +85,7 @@ namespace SmartDoor.SQL
         public bool Insert()
         {
 
-            string sql = string.Format($"INSERT INTO User(email, fullName, phone, timeCreate, timeUpdate, password, level, status) VALUES('{SqlText.Escape(Email)}','{SqlText.Escape(FullName)}','{SqlText.Escape(Phone)}','{TimeCreate.ToString("yyyy-MM-dd HH:mm:ss")}','{TimeUpdate.ToString("yyyy-MM-dd HH:mm:ss")}','{SqlText.Escape(Password)}','{SqlText.Escape(Level)}','{SqlText.Escape(Status)}')");
+            string sql = $"INSERT INTO User(email, fullName, phone, timeCreate, timeUpdate, password, level, status) VALUES('{SqlText.Escape(Email)}','{SqlText.Escape(FullName)}','{SqlText.Escape(Phone)}','{TimeCreate.ToString("yyyy-MM-dd HH:mm:ss")}','{TimeUpdate.ToString("yyyy-MM-dd HH:mm:ss")}','{SqlText.Escape(Password)}','{SqlText.Escape(Level)}','{SqlText.Escape(Status)}')";
             int ret = TGMTsqlite.GetInstance().ExecuteNonQuery(sql);
 
             return ret == 1 ? true : false;
@@ -97,9 +97,9 @@ namespace SmartDoor.SQL
         public void Update()
         {
             TimeUpdate = DateTime.Now;
-            string sql = string.Format($"UPDATE User set email='" + SqlText.Escape(Email) + "', fullName='" + SqlText.Escape(FullName) + "', phone='" + SqlText.Escape(Phone)
+            string sql = $"UPDATE User set email='" + SqlText.Escape(Email) + "', fullName='" + SqlText.Escape(FullName) + "', phone='" + SqlText.Escape(Phone)
                         + "', timeUpdate='" + TimeUpdate.ToString("yyyy-MM-dd HH:mm:ss") + "', password='" + SqlText.Escape(Password) + "', level='" + SqlText.Escape(Level)
-                        + "', status='" + SqlText.Escape(Status) + "' where id='" + SqlText.Escape(id) + "'");
+                        + "', status='" + SqlText.Escape(Status) + "' where id='" + SqlText.Escape(id) + "'";
 
 
             TGMTsqlite.GetInstance().ExecuteNonQuery(sql);

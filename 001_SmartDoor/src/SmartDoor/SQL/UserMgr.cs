@@ -31,7 +31,7 @@ namespace SmartDoor.SQL
             if (search != "")
             {
                 string search_safe = SqlText.Escape(search);
-                sql += string.Format($" AND (Username LIKE '%{search_safe}%' OR FullName LIKE '%{search_safe}%')");
+                sql += $" AND (Username LIKE '%{search_safe}%' OR FullName LIKE '%{search_safe}%')";
             }
             DataSet ds = WelsaTro.TGMTsqlite.GetInstance().LoadData(sql);
             if (ds is null) return users;
@@ -59,7 +59,7 @@ namespace SmartDoor.SQL
         /// </summary>
         public static User GetUser(string username)
         {
-            string sql = string.Format($"select * from User where email='" + SqlText.Escape(username) + "' AND IsDeleted='0'");
+            string sql = $"select * from User where email='" + SqlText.Escape(username) + "' AND IsDeleted='0'";
             DataSet ds = WelsaTro.TGMTsqlite.GetInstance().LoadData(sql);
             if (ds is null) return null;
 

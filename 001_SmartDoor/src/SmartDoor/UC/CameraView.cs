@@ -148,6 +148,8 @@ namespace SmartDoor.UC
         /// </summary>
         public void Start(int id)
         {
+            // A renderer still running from an earlier Start is stopped and disposed first.
+            Stop();
             lock (_ptzHudSync)
             {
                 _ptzHudReady = false;
@@ -157,7 +159,7 @@ namespace SmartDoor.UC
             lbl_ID.Text = $"CAMERA {id + 1}";
             m_formClosed = false;
             circle0.Enabled = true;
-            // Clearing the reference makes InitNativeDisplay construct and initialize a new
+            // With the reference clear, InitNativeDisplay constructs and initializes a new
             // renderer.
             _displayWall = null;
             _lastAiFrameId = 0;
@@ -283,7 +285,7 @@ namespace SmartDoor.UC
         private void btn_takePicture_Click(object sender, EventArgs e)
         {
             DateTime now = DateTime.Now;
-            string path = string.Format("{0}\\{1}\\{2}{3}", new object[] { Application.StartupPath, "input", now.ToString("yyyy-MM-dd__hh-mm-ss"), ".jpg" });
+            string path = string.Format("{0}\\{1}\\{2}{3}", new object[] { Application.StartupPath, "input", now.ToString("yyyy-MM-dd__HH-mm-ss"), ".jpg" });
             Bitmap bmp = TakePicture();
             if (bmp == null)
             {
@@ -292,7 +294,7 @@ namespace SmartDoor.UC
             }
             // Saved through a file stream, which takes the backslash path under Mono as well.
             System.IO.Directory.CreateDirectory(Application.StartupPath + "\\input");
-            using (var file = System.IO.File.Create(path)) bmp.Save(file, ImageFormat.Jpeg);
+            using (bmp) using (var file = System.IO.File.Create(path)) bmp.Save(file, ImageFormat.Jpeg);
             FormMain.GetInstance().PrintSuccess(path, 2000);
         }
         /// <summary>
