@@ -115,8 +115,14 @@ public class HardwareTests
         {
             client.Connect(IPAddress.Loopback, port);
             SpinWait.SpinUntil(() => board.State == BoardState.Connected, 5000);
+            bool sent = false;
+            Action<string> logged = message => sent |= message.StartsWith("TX");
+            board.MessageLogged += logged;
             board.SendAsync(4, true);
             Assert.Equal(new byte[] { 0x00, 0xF4, 0xFF }, Read(client.GetStream(), 3));
+            // The board's write has finished before its peer hangs up.
+            Assert.True(SpinWait.SpinUntil(() => sent, 5000));
+            board.MessageLogged -= logged;
         }
         SpinWait.SpinUntil(() => board.State == BoardState.Listening, 5000);
         Assert.Equal(BoardState.Listening, board.State);
