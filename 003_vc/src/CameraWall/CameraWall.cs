@@ -43,7 +43,7 @@ namespace CameraWall
             m_recordingSync = new object();
             // If VW_Create returns null, the object stays usable but inert: every handle-checking
             // method then takes its no-handle path.
-            m_handle = Module1.VW_Create();
+            m_handle = NativeVideoWall.VW_Create();
             // Keeps this instance reachable until the native instance has been created and stored.
             // The same call closes most methods below for the same reason.
             GC.KeepAlive(this);
@@ -76,8 +76,8 @@ namespace CameraWall
                     void* handle = m_handle;
                     if (handle != null)
                     {
-                        Module1.VW_Stop(handle);
-                        Module1.VW_Destroy(m_handle);
+                        NativeVideoWall.VW_Stop(handle);
+                        NativeVideoWall.VW_Destroy(m_handle);
                         // Nulling the field inside the lock makes every later call take the
                         // no-handle path instead of using a freed pointer.
                         m_handle = null;
@@ -97,7 +97,7 @@ namespace CameraWall
                     return false;
                 }
                 // hwnd.ToPointer hands the raw window handle value to native code.
-                result = Module1.VW_Initialize(m_handle, hwnd.ToPointer());
+                result = NativeVideoWall.VW_Initialize(m_handle, hwnd.ToPointer());
             }
             GC.KeepAlive(this);
             return result;
@@ -116,7 +116,7 @@ namespace CameraWall
                 {
                     return;
                 }
-                Module1.VW_Resize(handle, width, height);
+                NativeVideoWall.VW_Resize(handle, width, height);
             }
             GC.KeepAlive(this);
         }
@@ -133,7 +133,7 @@ namespace CameraWall
                 {
                     return;
                 }
-                Module1.VW_Start(handle);
+                NativeVideoWall.VW_Start(handle);
             }
             GC.KeepAlive(this);
         }
@@ -151,7 +151,7 @@ namespace CameraWall
                 {
                     return;
                 }
-                Module1.VW_Stop(handle);
+                NativeVideoWall.VW_Stop(handle);
             }
             GC.KeepAlive(this);
         }
@@ -165,7 +165,7 @@ namespace CameraWall
                 void* handle = m_handle;
                 // && short-circuits, so with no handle the native call is skipped and the result
                 // is false.
-                result = handle != null && Module1.VW_StopRecording(handle, cameraId);
+                result = handle != null && NativeVideoWall.VW_StopRecording(handle, cameraId);
             }
             GC.KeepAlive(this);
             return result;
@@ -180,7 +180,7 @@ namespace CameraWall
                 void* handle = m_handle;
                 // Same short-circuit as StopRecording: a destroyed instance reports that no camera
                 // is recording.
-                result = handle != null && Module1.VW_IsRecording(handle, cameraId);
+                result = handle != null && NativeVideoWall.VW_IsRecording(handle, cameraId);
             }
             GC.KeepAlive(this);
             return result;
@@ -198,7 +198,7 @@ namespace CameraWall
                 void* handle = m_handle;
                 if (handle != null)
                 {
-                    result = Module1.VW_GetRecordingDroppedFrames(handle, cameraId);
+                    result = NativeVideoWall.VW_GetRecordingDroppedFrames(handle, cameraId);
                 }
                 else
                 {
@@ -221,7 +221,7 @@ namespace CameraWall
                 {
                     return;
                 }
-                Module1.VW_RemoveCamera(handle, cameraId);
+                NativeVideoWall.VW_RemoveCamera(handle, cameraId);
             }
             GC.KeepAlive(this);
         }
@@ -238,7 +238,7 @@ namespace CameraWall
                 {
                     return;
                 }
-                Module1.VW_SetGridLayout(handle, rows, cols);
+                NativeVideoWall.VW_SetGridLayout(handle, rows, cols);
             }
             GC.KeepAlive(this);
         }
@@ -256,7 +256,7 @@ namespace CameraWall
                 {
                     return;
                 }
-                Module1.VW_SetStandardLayout(handle, count);
+                NativeVideoWall.VW_SetStandardLayout(handle, count);
             }
             GC.KeepAlive(this);
         }
@@ -270,7 +270,7 @@ namespace CameraWall
                 {
                     return;
                 }
-                Module1.VW_SetWideLayout(handle, count);
+                NativeVideoWall.VW_SetWideLayout(handle, count);
             }
             GC.KeepAlive(this);
         }
@@ -287,7 +287,7 @@ namespace CameraWall
                 {
                     return;
                 }
-                Module1.VW_AssignCameraToCell(handle, cellId, cameraId);
+                NativeVideoWall.VW_AssignCameraToCell(handle, cellId, cameraId);
             }
             GC.KeepAlive(this);
         }
@@ -301,7 +301,7 @@ namespace CameraWall
                 {
                     return;
                 }
-                Module1.VW_ClearCell(handle, cellId);
+                NativeVideoWall.VW_ClearCell(handle, cellId);
             }
             GC.KeepAlive(this);
         }
@@ -320,7 +320,7 @@ namespace CameraWall
                 {
                     return -1;
                 }
-                result = Module1.VW_GetCellAt(handle, x, y);
+                result = NativeVideoWall.VW_GetCellAt(handle, x, y);
             }
             GC.KeepAlive(this);
             return result;
@@ -347,7 +347,7 @@ namespace CameraWall
                 void* handle = m_handle;
                 if (handle != null)
                 {
-                    Module1.VW_ClearOverlaySelection(handle);
+                    NativeVideoWall.VW_ClearOverlaySelection(handle);
                 }
             }
             GC.KeepAlive(this);
@@ -360,7 +360,7 @@ namespace CameraWall
                 void* handle = m_handle;
                 if (handle != null)
                 {
-                    Module1.VW_ClearAllOverlays(handle);
+                    NativeVideoWall.VW_ClearAllOverlays(handle);
                 }
             }
             GC.KeepAlive(this);
@@ -369,7 +369,7 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public bool SetCellSprites(int cellId, string layerName, ImageSpriteDto[] sprites)
         {
-            if (!Module1.ValidateLayerKey(layerName))
+            if (!NativeVideoWall.ValidateLayerKey(layerName))
             {
                 GC.KeepAlive(this);
                 return false;
@@ -393,7 +393,7 @@ namespace CameraWall
                 void* handle = m_handle;
                 if (handle != null && cellId >= 0)
                 {
-                    Module1.VW_ClearCellSprites(handle, cellId);
+                    NativeVideoWall.VW_ClearCellSprites(handle, cellId);
                 }
             }
             GC.KeepAlive(this);
@@ -402,7 +402,7 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public bool RemoveCellSpritesLayer(int cellId, string layerName)
         {
-            if (!Module1.ValidateLayerKey(layerName))
+            if (!NativeVideoWall.ValidateLayerKey(layerName))
             {
                 GC.KeepAlive(this);
                 return false;
@@ -413,7 +413,7 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public bool SetCellGraphics(int cellId, string layerName, CircleOverlayDto[] circles, LineOverlayDto[] lines, TextOverlayDto[] texts, SectorOverlayDto[] sectors)
         {
-            if (!Module1.ValidateLayerKey(layerName))
+            if (!NativeVideoWall.ValidateLayerKey(layerName))
             {
                 GC.KeepAlive(this);
                 return false;
@@ -424,7 +424,7 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public bool SetCellGraphics(int cellId, string layerName, CircleOverlayDto[] circles, LineOverlayDto[] lines)
         {
-            if (!Module1.ValidateLayerKey(layerName))
+            if (!NativeVideoWall.ValidateLayerKey(layerName))
             {
                 GC.KeepAlive(this);
                 return false;
@@ -435,7 +435,7 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public bool SetCellGraphics(int cellId, string layerName, CircleOverlayDto[] circles, LineOverlayDto[] lines, TextOverlayDto[] texts)
         {
-            if (!Module1.ValidateLayerKey(layerName))
+            if (!NativeVideoWall.ValidateLayerKey(layerName))
             {
                 GC.KeepAlive(this);
                 return false;
@@ -459,7 +459,7 @@ namespace CameraWall
                 void* handle = m_handle;
                 if (handle != null && cellId >= 0)
                 {
-                    Module1.VW_ClearCellGraphics(handle, cellId);
+                    NativeVideoWall.VW_ClearCellGraphics(handle, cellId);
                 }
             }
             GC.KeepAlive(this);
@@ -468,7 +468,7 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public bool SetCellText(int cellId, string layerName, params TextOverlayDto[] texts)
         {
-            if (!Module1.ValidateLayerKey(layerName))
+            if (!NativeVideoWall.ValidateLayerKey(layerName))
             {
                 GC.KeepAlive(this);
                 return false;
@@ -479,7 +479,7 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public bool SetCellCircles(int cellId, string layerName, params CircleOverlayDto[] circles)
         {
-            if (!Module1.ValidateLayerKey(layerName))
+            if (!NativeVideoWall.ValidateLayerKey(layerName))
             {
                 GC.KeepAlive(this);
                 return false;
@@ -490,7 +490,7 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public bool SetCellLines(int cellId, string layerName, params LineOverlayDto[] lines)
         {
-            if (!Module1.ValidateLayerKey(layerName))
+            if (!NativeVideoWall.ValidateLayerKey(layerName))
             {
                 GC.KeepAlive(this);
                 return false;
@@ -507,7 +507,7 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public bool SetCellSectors(int cellId, string layerName, params SectorOverlayDto[] sectors)
         {
-            if (!Module1.ValidateLayerKey(layerName))
+            if (!NativeVideoWall.ValidateLayerKey(layerName))
             {
                 GC.KeepAlive(this);
                 return false;
@@ -518,7 +518,7 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public bool RemoveCellGraphicsLayer(int cellId, string layerName)
         {
-            if (!Module1.ValidateLayerKey(layerName))
+            if (!NativeVideoWall.ValidateLayerKey(layerName))
             {
                 GC.KeepAlive(this);
                 return false;
@@ -578,7 +578,7 @@ namespace CameraWall
             lock (m_recordingSync)
             {
                 void* handle = m_handle;
-                if (handle == null || !Module1.VW_HasCamera(handle, cameraId))
+                if (handle == null || !NativeVideoWall.VW_HasCamera(handle, cameraId))
                 {
                     GC.KeepAlive(this);
                     return false;
@@ -587,12 +587,12 @@ namespace CameraWall
                 {
                     return false;
                 }
-                // Thickness is clamped with Module1.ClampRoiThickness before it goes to native
+                // Thickness is clamped with NativeVideoWall.ClampRoiThickness before it goes to native
                 // code.
-                thickness = Module1.ClampRoiThickness(thickness);
+                thickness = NativeVideoWall.ClampRoiThickness(thickness);
                 // In an unchecked context, (uint)argb keeps the same 32 bits, so an opaque color
                 // whose int value is negative passes through unchanged.
-                result = Module1.VW_SetCameraRoiFromDisplayRect(m_handle, cameraId, x1, y1, x2, y2, (uint)argb, thickness);
+                result = NativeVideoWall.VW_SetCameraRoiFromDisplayRect(m_handle, cameraId, x1, y1, x2, y2, (uint)argb, thickness);
             }
             GC.KeepAlive(this);
             return result;
@@ -641,7 +641,7 @@ namespace CameraWall
             lock (m_recordingSync)
             {
                 void* handle = m_handle;
-                if (handle == null || !Module1.VW_HasCamera(handle, cameraId))
+                if (handle == null || !NativeVideoWall.VW_HasCamera(handle, cameraId))
                 {
                     GC.KeepAlive(this);
                     return false;
@@ -651,8 +651,8 @@ namespace CameraWall
                     GC.KeepAlive(this);
                     return false;
                 }
-                thickness = Module1.ClampRoiThickness(thickness);
-                result = Module1.VW_SetCameraRoiFromSourceQuad(m_handle, cameraId, sourceWidth, sourceHeight, x1, y1, x2, y2, x3, y3, x4, y4, (uint)argb, thickness);
+                thickness = NativeVideoWall.ClampRoiThickness(thickness);
+                result = NativeVideoWall.VW_SetCameraRoiFromSourceQuad(m_handle, cameraId, sourceWidth, sourceHeight, x1, y1, x2, y2, x3, y3, x4, y4, (uint)argb, thickness);
             }
             GC.KeepAlive(this);
             return result;
@@ -670,7 +670,7 @@ namespace CameraWall
                 {
                     return;
                 }
-                Module1.VW_ClearCameraRoi(handle, cameraId);
+                NativeVideoWall.VW_ClearCameraRoi(handle, cameraId);
             }
             GC.KeepAlive(this);
         }
@@ -678,7 +678,7 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public bool SetFancyBoxes(int cameraId, int sourceWidth, int sourceHeight, Rectangle[] rectangles, int argb, float thickness)
         {
-            FancyBox[] boxes = Module1.VW_CreateBoxesFromRectangles(rectangles, argb, thickness);
+            FancyBox[] boxes = NativeVideoWall.VW_CreateBoxesFromRectangles(rectangles, argb, thickness);
             bool result = SetCameraBoxesCore(cameraId, sourceWidth, sourceHeight, boxes, true);
             GC.KeepAlive(this);
             return result;
@@ -697,7 +697,7 @@ namespace CameraWall
                 void* handle = m_handle;
                 if (handle != null && cameraId >= 0)
                 {
-                    Module1.VW_ClearFancyBoxes(handle, cameraId);
+                    NativeVideoWall.VW_ClearFancyBoxes(handle, cameraId);
                 }
             }
             GC.KeepAlive(this);
@@ -706,7 +706,7 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public bool SetCameraRectangles(int cameraId, int sourceWidth, int sourceHeight, Rectangle[] rectangles, int argb, float thickness)
         {
-            FancyBox[] boxes = Module1.VW_CreateBoxesFromRectangles(rectangles, argb, thickness);
+            FancyBox[] boxes = NativeVideoWall.VW_CreateBoxesFromRectangles(rectangles, argb, thickness);
             bool result = SetCameraBoxesCore(cameraId, sourceWidth, sourceHeight, boxes, false);
             GC.KeepAlive(this);
             return result;
@@ -725,7 +725,7 @@ namespace CameraWall
                 void* handle = m_handle;
                 if (handle != null && cameraId >= 0)
                 {
-                    Module1.VW_ClearCameraRectangles(handle, cameraId);
+                    NativeVideoWall.VW_ClearCameraRectangles(handle, cameraId);
                 }
             }
             GC.KeepAlive(this);
@@ -869,7 +869,7 @@ namespace CameraWall
                 {
                     return;
                 }
-                Module1.VW_ClearCameraTrackLines(handle, cameraId);
+                NativeVideoWall.VW_ClearCameraTrackLines(handle, cameraId);
             }
             GC.KeepAlive(this);
         }
@@ -906,7 +906,7 @@ namespace CameraWall
                 {
                     return;
                 }
-                Module1.VW_ClearCameraSegments(handle, cameraId);
+                NativeVideoWall.VW_ClearCameraSegments(handle, cameraId);
             }
             GC.KeepAlive(this);
         }

@@ -13,7 +13,7 @@ namespace CameraWall
         {
             lock (m_recordingSync)
             {
-                return m_handle != null && Module1.VW_AddCamera(m_handle, cameraId, url);
+                return m_handle != null && NativeVideoWall.VW_AddCamera(m_handle, cameraId, url);
             }
         }
 
@@ -30,7 +30,7 @@ namespace CameraWall
                 {
                     return false;
                 }
-                Bitmap frame = Module1.VW_GetLatestFrame(m_handle, cameraId, out ulong sequence);
+                Bitmap frame = NativeVideoWall.VW_GetLatestFrame(m_handle, cameraId, out ulong sequence);
                 if (frame == null || sequence <= lastSequence)
                 {
                     frame?.Dispose();
@@ -46,7 +46,7 @@ namespace CameraWall
         {
             lock (m_recordingSync)
             {
-                return m_handle == null ? null : Module1.VW_SelectOverlayAt(m_handle, x, y, (uint)selectedArgb);
+                return m_handle == null ? null : NativeVideoWall.VW_SelectOverlayAt(m_handle, x, y, (uint)selectedArgb);
             }
         }
 
@@ -55,7 +55,7 @@ namespace CameraWall
         {
             lock (m_recordingSync)
             {
-                return m_handle != null && Module1.VW_SetCellLayer(m_handle, cellId, "sprites:" + (layerName ?? ""), sprites);
+                return m_handle != null && NativeVideoWall.VW_SetCellLayer(m_handle, cellId, "sprites:" + (layerName ?? ""), sprites);
             }
         }
 
@@ -67,7 +67,7 @@ namespace CameraWall
                     .Concat(texts ?? new TextOverlayDto[0]).Concat(sectors ?? new SectorOverlayDto[0]).ToArray();
             lock (m_recordingSync)
             {
-                return m_handle != null && Module1.VW_SetCellLayer(m_handle, cellId, "graphics:" + (layerName ?? ""), items);
+                return m_handle != null && NativeVideoWall.VW_SetCellLayer(m_handle, cellId, "graphics:" + (layerName ?? ""), items);
             }
         }
 
@@ -92,12 +92,12 @@ namespace CameraWall
         {
             lock (m_recordingSync)
             {
-                if (m_handle == null || !Module1.VW_HasCamera(m_handle, cameraId))
+                if (m_handle == null || !NativeVideoWall.VW_HasCamera(m_handle, cameraId))
                 {
                     return false;
                 }
-                return Module1.VW_SetCameraRoiFromSourceQuad(m_handle, cameraId, sourceWidth, sourceHeight, x1, y1, x2, y2, x3, y3, x4, y4, (uint)argb, Module1.ClampRoiThickness(thickness))
-                    && Module1.VW_SetRoiLineStyle(m_handle, cameraId, lineStyle, dashLength, gapLength);
+                return NativeVideoWall.VW_SetCameraRoiFromSourceQuad(m_handle, cameraId, sourceWidth, sourceHeight, x1, y1, x2, y2, x3, y3, x4, y4, (uint)argb, NativeVideoWall.ClampRoiThickness(thickness))
+                    && NativeVideoWall.VW_SetRoiLineStyle(m_handle, cameraId, lineStyle, dashLength, gapLength);
             }
         }
 
@@ -105,7 +105,7 @@ namespace CameraWall
         {
             lock (m_recordingSync)
             {
-                return m_handle != null && Module1.VW_SetCameraOverlay(m_handle, cameraId, kind, sourceWidth, sourceHeight, items);
+                return m_handle != null && NativeVideoWall.VW_SetCameraOverlay(m_handle, cameraId, kind, sourceWidth, sourceHeight, items);
             }
         }
     }

@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 
 namespace CameraWall
 {
-    internal static unsafe class Module1
+    internal static unsafe class NativeVideoWall
     {
         private sealed class Camera
         {
