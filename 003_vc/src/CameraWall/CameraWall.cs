@@ -2,7 +2,7 @@
  * Wraps one native video-wall instance, created in the constructor and released by DestroyHandle,
  * behind a managed API for surface setup, grid layouts, camera-to-cell assignment, recording
  * queries and overlay drawing. Each method in this class body that reads the native handle does so
- * inside a lock on m_recordingSync. DestroyHandle stops, destroys and nulls the handle under that
+ * inside a lock on m_handleSync. DestroyHandle stops, destroys and nulls the handle under that
  * same lock, so it cannot free the handle while another locked call is using it. Once the handle
  * is null, void methods return without doing anything, bool methods return false, and the
  * dropped-frame and hit-test queries return 0 and -1. Convenience overloads turn System.Drawing
@@ -23,24 +23,23 @@ namespace CameraWall
     {
         /// <summary>
         /// Opaque pointer to the native instance, set to null by DestroyHandle. Methods check it
-        /// for null under m_recordingSync before each use.
+        /// for null under m_handleSync before each use.
         /// </summary>
         private unsafe void* m_handle;
 
         /// <summary>
-        /// Lock object guarding m_handle for every handle-using call, not only the recording ones.
-        /// Monitor locks are reentrant, so ClearCellOverlays and ClearCameraOverlays can hold it
+        /// Lock object guarding m_handle for every handle-using call. Monitor locks are reentrant, so ClearCellOverlays and ClearCameraOverlays can hold it
         /// while calling methods that take it again.
         /// </summary>
-        private object m_recordingSync;
+        private object m_handleSync;
 
         /// <summary>
         /// The lock object is created before the native instance. DestroyHandle skips everything
-        /// when m_recordingSync is null, so whenever a handle exists there is also a lock to take.
+        /// when m_handleSync is null, so whenever a handle exists there is also a lock to take.
         /// </summary>
         public unsafe CameraWall()
         {
-            m_recordingSync = new object();
+            m_handleSync = new object();
             // If VW_Create returns null, the object stays usable but inert: every handle-checking
             // method then takes its no-handle path.
             m_handle = NativeVideoWall.VW_Create();
@@ -66,12 +65,12 @@ namespace CameraWall
         /// </summary>
         private unsafe void DestroyHandle()
         {
-            object recordingSync = m_recordingSync;
-            // m_recordingSync is null only if construction stopped before creating it, and in that
+            object handleSync = m_handleSync;
+            // m_handleSync is null only if construction stopped before creating it, and in that
             // case no handle was created either.
-            if (recordingSync != null)
+            if (handleSync != null)
             {
-                lock (recordingSync)
+                lock (handleSync)
                 {
                     void* handle = m_handle;
                     if (handle != null)
@@ -90,7 +89,7 @@ namespace CameraWall
         public unsafe bool Initialize(IntPtr hwnd)
         {
             bool result;
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 if (m_handle == null)
                 {
@@ -109,7 +108,7 @@ namespace CameraWall
         /// </summary>
         public unsafe void Resize(int width, int height)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle == null)
@@ -126,7 +125,7 @@ namespace CameraWall
         /// </summary>
         public unsafe void Start()
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle == null)
@@ -144,7 +143,7 @@ namespace CameraWall
         /// </summary>
         public unsafe void Stop()
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle == null)
@@ -160,7 +159,7 @@ namespace CameraWall
         public unsafe bool StopRecording(int cameraId)
         {
             bool result;
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 // && short-circuits, so with no handle the native call is skipped and the result
@@ -175,7 +174,7 @@ namespace CameraWall
         public unsafe bool IsRecording(int cameraId)
         {
             bool result;
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 // Same short-circuit as StopRecording: a destroyed instance reports that no camera
@@ -193,7 +192,7 @@ namespace CameraWall
         public unsafe long GetRecordingDroppedFrames(int cameraId)
         {
             long result;
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle != null)
@@ -214,7 +213,7 @@ namespace CameraWall
         /// </summary>
         public unsafe void RemoveCamera(int cameraId)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle == null)
@@ -231,7 +230,7 @@ namespace CameraWall
         /// </summary>
         public unsafe void SetGridLayout(int rows, int cols)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle == null)
@@ -249,7 +248,7 @@ namespace CameraWall
         /// </summary>
         public unsafe void SetStandardLayout(int count)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle == null)
@@ -263,7 +262,7 @@ namespace CameraWall
 
         public unsafe void SetWideLayout(int count)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle == null)
@@ -280,7 +279,7 @@ namespace CameraWall
         /// </summary>
         public unsafe void AssignCameraToCell(int cellId, int cameraId)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle == null)
@@ -294,7 +293,7 @@ namespace CameraWall
 
         public unsafe void ClearCell(int cellId)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle == null)
@@ -313,7 +312,7 @@ namespace CameraWall
         public unsafe int GetCellAt(int x, int y)
         {
             int result;
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle == null)
@@ -342,7 +341,7 @@ namespace CameraWall
         /// </summary>
         public unsafe void ClearOverlaySelection()
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle != null)
@@ -355,7 +354,7 @@ namespace CameraWall
 
         public unsafe void ClearAllOverlays()
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle != null)
@@ -388,7 +387,7 @@ namespace CameraWall
         /// </summary>
         public unsafe void ClearCellSprites(int cellId)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle != null && cellId >= 0)
@@ -454,7 +453,7 @@ namespace CameraWall
         /// </summary>
         public unsafe void ClearCellGraphics(int cellId)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle != null && cellId >= 0)
@@ -533,7 +532,7 @@ namespace CameraWall
         /// </summary>
         public void ClearCellOverlays(int cellId)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 ClearCellGraphics(cellId);
                 ClearCellSprites(cellId);
@@ -575,7 +574,7 @@ namespace CameraWall
         public unsafe bool SetCameraRoiFromDisplayRect(int cameraId, int x1, int y1, int x2, int y2, int argb, float thickness)
         {
             bool result;
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle == null || !NativeVideoWall.VW_HasCamera(handle, cameraId))
@@ -638,7 +637,7 @@ namespace CameraWall
         public unsafe bool SetCameraRoiFromSourceQuad(int cameraId, int sourceWidth, int sourceHeight, int x1, int y1, int x2, int y2, int x3, int y3, int x4, int y4, int argb, float thickness)
         {
             bool result;
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle == null || !NativeVideoWall.VW_HasCamera(handle, cameraId))
@@ -663,7 +662,7 @@ namespace CameraWall
         /// </summary>
         public unsafe void ClearCameraRoi(int cameraId)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle == null || cameraId < 0)
@@ -692,7 +691,7 @@ namespace CameraWall
 
         public unsafe void ClearFancyBoxes(int cameraId)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle != null && cameraId >= 0)
@@ -720,7 +719,7 @@ namespace CameraWall
 
         public unsafe void ClearCameraRectangles(int cameraId)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle != null && cameraId >= 0)
@@ -862,7 +861,7 @@ namespace CameraWall
         /// </summary>
         public unsafe void ClearCameraTrackLines(int cameraId)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle == null || cameraId < 0)
@@ -881,7 +880,7 @@ namespace CameraWall
         /// </summary>
         public void ClearCameraOverlays(int cameraId)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 ClearFancyBoxes(cameraId);
                 ClearCameraRectangles(cameraId);
@@ -899,7 +898,7 @@ namespace CameraWall
 
         public unsafe void ClearCameraSegments(int cameraId)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 void* handle = m_handle;
                 if (handle == null || cameraId < 0)

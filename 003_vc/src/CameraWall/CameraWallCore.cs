@@ -11,7 +11,7 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool AddCamera(int cameraId, string url)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 return m_handle != null && NativeVideoWall.VW_AddCamera(m_handle, cameraId, url);
             }
@@ -24,7 +24,7 @@ namespace CameraWall
         public unsafe bool TryGetLatestAiFrameBitmap(int cameraId, ulong lastSequence, ref ulong taken, out Bitmap bitmap)
         {
             bitmap = null;
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 if (m_handle == null)
                 {
@@ -44,7 +44,7 @@ namespace CameraWall
 
         public unsafe OverlayHitDto SelectOverlayAt(int x, int y, int selectedArgb)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 return m_handle == null ? null : NativeVideoWall.VW_SelectOverlayAt(m_handle, x, y, (uint)selectedArgb);
             }
@@ -53,7 +53,7 @@ namespace CameraWall
         /// <summary>A null sprite array removes the layer.</summary>
         private unsafe bool SetCellSpritesCore(int cellId, string layerName, ImageSpriteDto[] sprites)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 return m_handle != null && NativeVideoWall.VW_SetCellLayer(m_handle, cellId, "sprites:" + (layerName ?? ""), sprites);
             }
@@ -65,7 +65,7 @@ namespace CameraWall
             object[] items = circles == null && lines == null && texts == null && sectors == null ? null
                 : new object[0].Concat(circles ?? new CircleOverlayDto[0]).Concat(lines ?? new LineOverlayDto[0])
                     .Concat(texts ?? new TextOverlayDto[0]).Concat(sectors ?? new SectorOverlayDto[0]).ToArray();
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 return m_handle != null && NativeVideoWall.VW_SetCellLayer(m_handle, cellId, "graphics:" + (layerName ?? ""), items);
             }
@@ -90,7 +90,7 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool SetCameraRoiFromSourceQuad(int cameraId, int sourceWidth, int sourceHeight, int x1, int y1, int x2, int y2, int x3, int y3, int x4, int y4, int argb, float thickness, RoiLineStyle lineStyle, float dashLength, float gapLength)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 if (m_handle == null || !NativeVideoWall.VW_HasCamera(m_handle, cameraId))
                 {
@@ -103,7 +103,7 @@ namespace CameraWall
 
         private unsafe bool SetCameraOverlay(int cameraId, CameraOverlayKind kind, int sourceWidth, int sourceHeight, object[] items)
         {
-            lock (m_recordingSync)
+            lock (m_handleSync)
             {
                 return m_handle != null && NativeVideoWall.VW_SetCameraOverlay(m_handle, cameraId, kind, sourceWidth, sourceHeight, items);
             }
