@@ -558,8 +558,8 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public bool SetCameraRoiFromDisplayRect(int cameraId, Rectangle rectangle, int argb, float thickness)
         {
-            long right = (long)rectangle.Width + (long)rectangle.X;
-            long bottom = (long)rectangle.Height + (long)rectangle.Y;
+            long right = (long)rectangle.Width + rectangle.X;
+            long bottom = (long)rectangle.Height + rectangle.Y;
             if (rectangle.Width > 0 && rectangle.Height > 0 && right <= int.MaxValue && bottom <= int.MaxValue)
             {
                 bool result = SetCameraRoiFromDisplayRect(cameraId, rectangle.X, rectangle.Y, (int)right, (int)bottom, argb, thickness);
@@ -756,8 +756,7 @@ namespace CameraWall
         [return: MarshalAs(UnmanagedType.U1)]
         public bool SetCameraTrackHistories(int cameraId, int sourceWidth, int sourceHeight, IList<int> ids, IList<List<Point>> histories, Color? color, float thickness, [MarshalAs(UnmanagedType.U1)] bool useTrackColors)
         {
-            Color color2 = color ?? Color.Lime;
-            bool result = SetCameraTrackHistories(cameraId, sourceWidth, sourceHeight, ids, histories, color2.ToArgb(), thickness, useTrackColors);
+            bool result = SetCameraTrackHistories(cameraId, sourceWidth, sourceHeight, ids, histories, (color ?? Color.Lime).ToArgb(), thickness, useTrackColors);
             GC.KeepAlive(this);
             return result;
         }
@@ -795,25 +794,24 @@ namespace CameraWall
                 }
                 for (int i = 0; i < count; i++)
                 {
-                    List<Point> list2 = histories[i];
-                    if (list2 != null && list2.Count != 0)
+                    List<Point> history = histories[i];
+                    if (history != null && history.Count != 0)
                     {
                         TrackLineDto trackLineDto = new TrackLineDto();
                         trackLineDto.TrackId = ids[i];
                         // ToArray copies the points, so later edits to the caller's list do not
                         // change the DTO.
-                        trackLineDto.Points = list2.ToArray();
-                        int argb2;
+                        trackLineDto.Points = history.ToArray();
+                        int trackArgb;
                         if (useTrackColors)
                         {
-                            Color trackColor = GetTrackColor(trackLineDto.TrackId);
-                            argb2 = trackColor.ToArgb();
+                            trackArgb = GetTrackColor(trackLineDto.TrackId).ToArgb();
                         }
                         else
                         {
-                            argb2 = argb;
+                            trackArgb = argb;
                         }
-                        trackLineDto.Argb = argb2;
+                        trackLineDto.Argb = trackArgb;
                         trackLineDto.Thickness = thickness;
                         list.Add(trackLineDto);
                     }

@@ -6,7 +6,7 @@ namespace vc.cppcli.attributes.e {
     [global::System.AttributeUsageAttribute(global::System.AttributeTargets.Assembly, AllowMultiple=true)]
     internal class CppInlineNamespaceAttribute : global::System.Attribute {
         
-        public CppInlineNamespaceAttribute(string A_0) {
+        public CppInlineNamespaceAttribute(string namespaceName) {
         }
     }
 }
