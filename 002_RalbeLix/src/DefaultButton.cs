@@ -164,7 +164,6 @@ namespace RalbeLix {
             }
 
             var rect = ClientRectangle;
-            var infopanelG = e.Graphics;
             // Default trace: Height 30 and ImageSize 22×22 give imageOffset 4; the derived size
             // min(30 - 8, 110 / 3) = 22 is then replaced by ImageSize, the icon lands at (4, 4),
             // and the text area starts 22 pixels in with width 88.
@@ -180,7 +179,7 @@ namespace RalbeLix {
                 }
                 int iconX = m_imageLocation.X > 0 ? m_imageLocation.X : imageOffset;
                 int iconY = m_imageLocation.Y > 0 ? m_imageLocation.Y : (Height - iconHeight) / 2;
-                infopanelG.DrawImage(Icon, new Rectangle(iconX, iconY, iconWidth, iconHeight));
+                e.Graphics.DrawImage(Icon, new Rectangle(iconX, iconY, iconWidth, iconHeight));
                 // Only the icon width is removed from the text area, and the text is then centred
                 // in what remains.
                 rect.X += iconWidth;

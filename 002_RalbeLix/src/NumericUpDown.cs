@@ -485,22 +485,22 @@ namespace RalbeLix
 			{
 				// With a range of 0..10 and Step 0.5, setting 3.26 stays in range, rounds to one
 				// decimal as 3.3 and shows "3.3"; setting 12 clamps to 10 and disables plus.
-				double num = value;
-				if (num < MinValue)
+				double clamped = value;
+				if (clamped < MinValue)
 				{
-					num = MinValue;
+					clamped = MinValue;
 				}
-				else if (num > MaxValue)
+				else if (clamped > MaxValue)
 				{
-					num = MaxValue;
+					clamped = MaxValue;
 				}
-				num = Math.Round(num, GetStepDecimalPlaces(), MidpointRounding.AwayFromZero);
+				clamped = Math.Round(clamped, GetStepDecimalPlaces(), MidpointRounding.AwayFromZero);
 				// The comparison happens after rounding, so a value that rounds to the current one
 				// rewrites the text but raises no event.
-				bool flag = _value != num;
-				_value = num;
+				bool changed = _value != clamped;
+				_value = clamped;
 				box.Text = _value.ToString("F" + GetStepDecimalPlaces());
-				if (flag)
+				if (changed)
 				{
 					OnValueChanged(EventArgs.Empty);
 				}

@@ -37,10 +37,10 @@ namespace RalbeLix
                 // In a Controls collection, a higher index is further back in z-order, so only
                 // siblings after this control are behind it.
                 int controlIndex = cc.IndexOf(control);
-                using (System.Drawing.Bitmap _partial = new System.Drawing.Bitmap(controlRect.Width, controlRect.Height))
+                using (System.Drawing.Bitmap buffer = new System.Drawing.Bitmap(controlRect.Width, controlRect.Height))
                 {
                     bool anyDrawn = false;
-                    using (System.Drawing.Graphics _graph = System.Drawing.Graphics.FromImage(_partial))
+                    using (System.Drawing.Graphics bufferGraphics = System.Drawing.Graphics.FromImage(buffer))
                     {
                         // Walking from the backmost sibling forward lets nearer siblings paint
                         // over farther ones where they overlap each other. The parent's own
@@ -69,7 +69,7 @@ namespace RalbeLix
                                     using (System.Drawing.Bitmap cBmp = new System.Drawing.Bitmap(c.Width, c.Height))
                                     {
                                         c.DrawToBitmap(cBmp, new System.Drawing.Rectangle(0, 0, c.Width, c.Height));
-                                        _graph.DrawImage(cBmp, topRect, backRect, System.Drawing.GraphicsUnit.Pixel);
+                                        bufferGraphics.DrawImage(cBmp, topRect, backRect, System.Drawing.GraphicsUnit.Pixel);
                                     }
                                     anyDrawn = true;
                                 }
@@ -81,7 +81,7 @@ namespace RalbeLix
                     if (!anyDrawn) return;
                     // The buffer is scaled to the client rectangle, which is smaller than Bounds
                     // when the control has a border.
-                    g.DrawImage(_partial, control.ClientRectangle,
+                    g.DrawImage(buffer, control.ClientRectangle,
                                     new System.Drawing.Rectangle(0, 0, controlRect.Width, controlRect.Height),
                                     System.Drawing.GraphicsUnit.Pixel);
                 }

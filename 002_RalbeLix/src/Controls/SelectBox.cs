@@ -159,8 +159,6 @@ namespace RalbeLix.Controls
             btn.Location = new Point(this.ClientSize.Width - btn.Width - this.Padding.Right, Padding.Top);
 
             e.Graphics.SmoothingMode = SmoothingMode.HighQuality; //smooth border
-            using (Bitmap canvas = new Bitmap(this.Width, this.Height))
-            using (Graphics graph = Graphics.FromImage(canvas)) // Disposed with its bitmap at the end of this paint.
             using (Pen borderPen = new Pen(m_borderColor))
             {
                 e.Graphics.DrawPath(borderPen, shape);
