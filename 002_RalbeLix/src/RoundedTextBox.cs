@@ -171,7 +171,7 @@ namespace RalbeLix
         /// A cue banner belongs to the native edit window, so it is sent again whenever the box's
         /// handle is created. This also covers a Hint set before any handle existed.
         /// </summary>
-        private void box_HandleCreated(object? sender, EventArgs e)
+        private void box_HandleCreated(object sender, EventArgs e)
         {
             UpdateCueBanner();
         }
@@ -202,7 +202,7 @@ namespace RalbeLix
             Invalidate();
         }
 
-        private void box_MouseDoubleClick(object? sender, System.Windows.Forms.MouseEventArgs e)
+        private void box_MouseDoubleClick(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             if (e.Button != System.Windows.Forms.MouseButtons.Left)
             {
@@ -214,7 +214,7 @@ namespace RalbeLix
             box.SelectAll();
         }
 
-        private void box_TextChanged(object? sender, EventArgs e)
+        private void box_TextChanged(object sender, EventArgs e)
         {
             // This guard and the one in OnTextChanged end the round trip. A change here sets the
             // outer Text, OnTextChanged then finds the box already equal, and no further set
@@ -227,7 +227,7 @@ namespace RalbeLix
             Invalidate();
         }
 
-        private void Button_Click(object? sender, EventArgs e)
+        private void Button_Click(object sender, EventArgs e)
         {
             OnButtonClick?.Invoke(this, e);
         }
@@ -237,13 +237,13 @@ namespace RalbeLix
             box.SelectAll();
         }
 
-        private void box_KeyUp(object? sender, System.Windows.Forms.KeyEventArgs e)
+        private void box_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             // Raises this control's KeyUp event so subscribers see keys typed into the inner box.
             base.OnKeyUp(e);
         }
 
-        private void box_KeyDown(object? sender, System.Windows.Forms.KeyEventArgs e)
+        private void box_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             if (e.Control && e.KeyCode == System.Windows.Forms.Keys.A)
             {
@@ -256,7 +256,7 @@ namespace RalbeLix
             base.OnKeyDown(e);
         }
 
-        private void Box_KeyPress(object? sender, System.Windows.Forms.KeyPressEventArgs e)
+        private void Box_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
             if (_numberOnly)
             {
@@ -269,7 +269,7 @@ namespace RalbeLix
 
                 // A second '.' is rejected. For example, with "3.1" in the box, typing '.' is
                 // blocked, while "31" would accept it.
-                if (e.KeyChar == '.' && (sender as System.Windows.Forms.TextBox)!.Text.IndexOf('.') > -1)
+                if (e.KeyChar == '.' && (sender as System.Windows.Forms.TextBox).Text.IndexOf('.') > -1)
                 {
                     e.Handled = true;
                 }

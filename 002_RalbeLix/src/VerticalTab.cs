@@ -97,7 +97,7 @@ namespace RalbeLix
         }
 
 
-        public TabPage? GetSelectedPage()
+        public TabPage GetSelectedPage()
         {
             return SelectedTab;
         }
@@ -106,7 +106,7 @@ namespace RalbeLix
         /// Precedence is a non-null Icons entry at the same index, then the page's ImageKey, then
         /// its ImageIndex; null means the tab draws text only.
         /// </summary>
-        Image? GetTabImage(int tabIndex)
+        Image GetTabImage(int tabIndex)
         {
             if (_icons != null && tabIndex >= 0 && tabIndex < _icons.Count)
             {
@@ -242,7 +242,7 @@ namespace RalbeLix
             }
 
             Rectangle textRect = tabRect;
-            Image? tabImage = GetTabImage(e.Index);
+            Image tabImage = GetTabImage(e.Index);
 
             if (tabImage != null)
             {
