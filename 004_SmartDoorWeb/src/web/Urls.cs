@@ -2,9 +2,9 @@
  * Registers the HTML page routes, sharing one template engine and one Auth. Four fixed routes are
  * handled separately. The index and register routes show their form to visitors without a valid
  * session and redirect signed-in users to /dashboard/. A 404 page and a redirect page are also
- * fixed. Every other page goes through the local helper cr, which maps a GET to Auth.CheckToken
- * with a role list and a fullscreen flag. Such a page renders for the listed roles and falls back
- * to login.html for everyone else.
+ * fixed. Every other page goes through the local helper MapPage, which maps a GET to
+ * Auth.CheckToken with a role list and a fullscreen flag. Such a page renders for the listed roles
+ * and falls back to login.html for everyone else.
  */
 using SmartDoorWeb.lib;
 using SmartDoorWeb.lib.Django;
@@ -87,7 +87,7 @@ public static class Urls
 
         // Each call adds one GET endpoint; its handler captures that call's template, roles and
         // fullscreen flag.
-        void cr(string url,
+        void MapPage(string url,
                 string template,
                 string[] permissions,
                 string? name = null,
@@ -116,29 +116,29 @@ public static class Urls
 
         // A visitor without one of the four roles gets login.html from CheckToken; a visitor with
         // one of them sees dashboard.html.
-        cr("/login/", "dashboard.html", fourAllow, "login");
+        MapPage("/login/", "dashboard.html", fourAllow, "login");
         // With allAllow this page renders for anyone; the session fields are filled only when
         // someone is signed in.
-        cr("/changepassword/", "changepassword.html", allAllow, "changepassword_manage");
-        cr("/activity/", "activity.html", twoAllow);
-        cr("/appear/", "appear.html", threeAllow, "appear");
-        cr("/attendance/", "attendance.html", fourAllow, fullscreen: true);
-        cr("/detect/", "detect.html", fourAllow, fullscreen: true);
-        cr("/dashboard/", "dashboard.html", threeAllow, "dashboard");
-        cr("/notification/", "notification.html", fiveAllow, "notification");
-        cr("/profile/", "profile.html", threeAllow, "profile");
-        cr("/user/", "user.html", twoAllow, "create_user");
-        cr("/person/", "person.html", fourAllow, "person");
-        cr("/persongroup/", "persongroup.html", fourAllow, "persongroup");
-        cr("/shift/", "shift.html", twoAllow, "shift");
-        cr("/cameras/", "camera.html", twoAllow);
+        MapPage("/changepassword/", "changepassword.html", allAllow, "changepassword_manage");
+        MapPage("/activity/", "activity.html", twoAllow);
+        MapPage("/appear/", "appear.html", threeAllow, "appear");
+        MapPage("/attendance/", "attendance.html", fourAllow, fullscreen: true);
+        MapPage("/detect/", "detect.html", fourAllow, fullscreen: true);
+        MapPage("/dashboard/", "dashboard.html", threeAllow, "dashboard");
+        MapPage("/notification/", "notification.html", fiveAllow, "notification");
+        MapPage("/profile/", "profile.html", threeAllow, "profile");
+        MapPage("/user/", "user.html", twoAllow, "create_user");
+        MapPage("/person/", "person.html", fourAllow, "person");
+        MapPage("/persongroup/", "persongroup.html", fourAllow, "persongroup");
+        MapPage("/shift/", "shift.html", twoAllow, "shift");
+        MapPage("/cameras/", "camera.html", twoAllow);
         // oneAllow limits camera config, database, config and log to Root.
-        cr("/camera/config/", "camera_config.html", oneAllow);
-        cr("/database/", "database.html", oneAllow);
-        cr("/config/", "config.html", oneAllow, "config");
-        cr("/option/", "option.html", twoAllow);
-        cr("/log/", "log.html", oneAllow);
-        cr("/systeminfo/", "systeminfo.html", twoAllow, "systeminfo");
+        MapPage("/camera/config/", "camera_config.html", oneAllow);
+        MapPage("/database/", "database.html", oneAllow);
+        MapPage("/config/", "config.html", oneAllow, "config");
+        MapPage("/option/", "option.html", twoAllow);
+        MapPage("/log/", "log.html", oneAllow);
+        MapPage("/systeminfo/", "systeminfo.html", twoAllow, "systeminfo");
 
     }
 }

@@ -214,8 +214,7 @@ public static class Person
         {
             return MutationError("Invalid request", 403);
         }
-        var originHeader = request.Request.Headers["Origin"];
-        var origin = originHeader.ToString();
+        var origin = request.Request.Headers["Origin"].ToString();
         string expectedOrigin = $"{request.Request.Scheme}://{request.Request.Host}";
         if (!string.IsNullOrEmpty(origin) && !string.Equals(origin, expectedOrigin, StringComparison.OrdinalIgnoreCase))
         {
