@@ -64,7 +64,7 @@ internal sealed class EthernetBoard : IDisposable {
 
             this.SetState(run, BoardState.Connected, "Connected: " + client.Client.RemoteEndPoint);
             this.ReceiveAndCloseAsync(run, client, cancellation.Token);
-            this.SendAsync(9, false);
+            this.SendAsync(RelayProtocol.AllChannels, false);
         }
         catch {
             client.Close();
@@ -212,7 +212,7 @@ internal sealed class EthernetBoard : IDisposable {
             try {
                 await stream.WriteAsync(command, 0, command.Length).ConfigureAwait(false);
                 this.Log("TX  " + RelayProtocol.ToHex(command, command.Length) +
-                    "  (" + (channel == 9 ? "ALL" : "CH" + channel) + " " +
+                    "  (" + (channel == RelayProtocol.AllChannels ? "ALL" : "CH" + channel) + " " +
                     (open ? "OPEN/ON" : "CLOSE/OFF") + ")");
             }
             catch (System.IO.IOException) {

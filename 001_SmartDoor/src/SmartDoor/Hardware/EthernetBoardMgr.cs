@@ -30,7 +30,7 @@ namespace SmartDoor.Hardware
             try
             {
                 EthernetBoard board = EthernetBoard.GetInstance();
-                while(EthernetBoard.GetInstance().State != BoardState.Connected)
+                while(board.State != BoardState.Connected)
                 {
                     await Task.Delay(10);
                 }
