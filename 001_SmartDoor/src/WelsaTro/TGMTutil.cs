@@ -65,7 +65,7 @@ namespace WelsaTro
             // a.b.
             return versionText[0] + "." + versionText[1];
         }
-        public static string GetPlaform()
+        public static string GetPlatform()
         {
             // IntPtr.Size is 4 in a 32-bit process; any other size is reported as x64.
             if (IntPtr.Size == 4)
@@ -82,14 +82,12 @@ namespace WelsaTro
         {
             // Strips every character outside ASCII letters and digits, so "a-b_1" gives "ab1" and
             // accented letters are dropped.
-            string str1 = Regex.Replace(str, "[^0-9a-zA-Z]+", "");
-            return str1;
+            return Regex.Replace(str, "[^0-9a-zA-Z]+", "");
         }
 
         public static string RemoveSpecialCharacter(string str)
         {
-            string str1 = Regex.Replace(str, "[^0-9a-zA-Z]+", "");
-            return str1;
+            return Regex.Replace(str, "[^0-9a-zA-Z]+", "");
         }
 
         /// <summary>
@@ -121,8 +119,7 @@ namespace WelsaTro
                 "tỷ",
             };
 
-            //Variables were declared.
-            bool duong = false;
+            bool negative = false;
             // The # format rounds to a whole number and turns zero into an empty string, so 0 and
             // any value that rounds to 0 both give Không đồng.
             string readString = inputNumber.ToString("#");
@@ -138,7 +135,7 @@ namespace WelsaTro
             {
                 number = -number;
                 readString = number.ToString();
-                duong = true;
+                negative = true;
             }
 
             int cHangDonvi, cHangChuc, cHangTram;
@@ -236,7 +233,7 @@ namespace WelsaTro
                 }
             }
             result = result.Trim();
-            if (duong)
+            if (negative)
             {
                 result = "Âm " + result;
             }
@@ -284,7 +281,7 @@ namespace WelsaTro
         {
             // Scales NextDouble's [0,1) into [v1,v2): v1=2, v2=5 and a draw of 0.5 give 3.5. One
             // Random serves every call, so calls in quick succession differ.
-            return (double)rnd.NextDouble() * ((double)v2 - (double)v1) + (double)v1;
+            return rnd.NextDouble() * ((double)v2 - v1) + v1;
         }
         public static string GetCurrentDateTime(bool removeSpecialCharacter)
         {
