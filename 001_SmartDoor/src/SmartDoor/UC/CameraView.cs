@@ -36,7 +36,7 @@ namespace SmartDoor.UC
         private CameraWall.CameraWall _displayWall;
         private bool _displayInited;
         private Color pinkColor = Color.FromArgb(255, 1, 228);
-        private Color limeColor = Color.FromArgb(0, 176, 236);
+        private Color blueColor = Color.FromArgb(0, 176, 236);
         private List<int> m_IDshowns = new List<int>();
         private List<int> m_IDs = new List<int>();
         private List<List<Point>> m_centroids = new List<List<Point>>();
@@ -52,7 +52,7 @@ namespace SmartDoor.UC
         private Pen _penRect = new Pen(Color.Lime, 6f);
         private Pen _limePen = new Pen(Color.Lime, 6);
         private Pen _yellowPen = new Pen(Color.Yellow, 6);
-        private SolidBrush _redBrush = new SolidBrush(Color.FromArgb(255, 1, 228));
+        private SolidBrush _pinkBrush = new SolidBrush(Color.FromArgb(255, 1, 228));
         private SolidBrush _whiteBrush = new SolidBrush(Color.White);
         private int _fontSize = 30;
         private int _PADDING = 10;
@@ -195,32 +195,32 @@ namespace SmartDoor.UC
         /// null. The renderer needs a real window handle, so the handle is forced into existence
         /// first.
         /// </summary>
-        private void InitNativeDisplay(string url, PictureBox panelDisplay)
+        private void InitNativeDisplay(string url, PictureBox displayBox)
         {
             if (string.IsNullOrWhiteSpace(url))
             {
                 circle0.Enabled = false;
                 return;
             }
-            if (!panelDisplay.IsHandleCreated)
+            if (!displayBox.IsHandleCreated)
             {
-                panelDisplay.CreateControl();
+                displayBox.CreateControl();
             }
             if (_displayWall == null)
             {
                 _displayWall = new CameraWall.CameraWall();
                 // The exception is caught by Start and shown to the operator.
-                if (!_displayWall.Initialize(panelDisplay.Handle))
+                if (!_displayWall.Initialize(displayBox.Handle))
                 {
                     throw new Exception("Cannot initialize native camera renderer.");
                 }
-                _displayWall.Resize(panelDisplay.ClientSize.Width, panelDisplay.ClientSize.Height);
+                _displayWall.Resize(displayBox.ClientSize.Width, displayBox.ClientSize.Height);
                 _displayWall.SetGridLayout(1, 1);
                 _displayInited = true;
                 // Detaching before attaching keeps exactly one resize subscription, even if this
                 // method runs more than once.
-                panelDisplay.Resize -= pnCamera0_Resize;
-                panelDisplay.Resize += pnCamera0_Resize;
+                displayBox.Resize -= pictureBox0_Resize;
+                displayBox.Resize += pictureBox0_Resize;
             }
             // Removing before adding means a repeat call with the same index replaces the camera
             // instead of registering it twice.
@@ -229,7 +229,7 @@ namespace SmartDoor.UC
             _displayWall.AssignCameraToCell(0, _camIdx);
             _displayWall.ClearCameraRoi(_camIdx);
             _displayWall.Start();
-            UpdateHudSize(panelDisplay.ClientSize);
+            UpdateHudSize(displayBox.ClientSize);
             _isReading.Set(false);
             circle0.Enabled = false;
             // True only when a renderer exists and has been initialized.
@@ -240,7 +240,7 @@ namespace SmartDoor.UC
         /// Zero or negative sizes, such as a minimized window, are skipped. The renderer reference
         /// is checked again inside the lock, together with the closed flag.
         /// </summary>
-        private void pnCamera0_Resize(object sender, EventArgs e)
+        private void pictureBox0_Resize(object sender, EventArgs e)
         {
             PictureBox picturebox = sender as PictureBox;
             if (_displayWall == null || picturebox == null)
