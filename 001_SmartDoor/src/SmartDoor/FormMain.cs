@@ -120,7 +120,7 @@ namespace SmartDoor
         private void ExportPersons()
         {
             using (var dialog = new SaveFileDialog { Filter = "Excel Files|*.xlsx", FileName = "persons.xlsx" })
-                if (dialog.ShowDialog(this) == DialogResult.OK && PersonMgr.ExportExcel(m_persons, dialog.FileName, "asc"))
+                if (dialog.ShowDialog(this) == DialogResult.OK && PersonMgr.ExportExcel(m_persons, dialog.FileName, Sorts.asc))
                     lbl_status.Text = dialog.FileName;
         }
 

@@ -220,13 +220,13 @@ namespace SmartDoor
             txt_cmnd.Text = m_person.CMND;
             txt_name.Text = m_person.fullName;
             // Dates are shown day first; 5 March 1990 becomes 05/03/1990.
-            txt_DateOfBirth.Text = m_person.birthday.ToString("dd/MM/yyyy");
+            txt_DateOfBirth.Text = m_person.birthday.ToString(Dates.ddMMyyyy);
 
             rd_male.Checked = (m_person.gender == "Nam");
             rd_female.Checked = (m_person.gender == "Nữ");
 
-            txt_ExpiredDate.Text = m_person.expiredDate.ToString("dd/MM/yyyy");
-            txt_IssueDate.Text = m_person.issueDate.ToString("dd/MM/yyyy");
+            txt_ExpiredDate.Text = m_person.expiredDate.ToString(Dates.ddMMyyyy);
+            txt_IssueDate.Text = m_person.issueDate.ToString(Dates.ddMMyyyy);
 
             // ================================
             // Điện thoại / Ghi chú / Phân nhóm

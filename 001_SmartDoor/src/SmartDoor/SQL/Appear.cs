@@ -55,7 +55,7 @@ namespace SmartDoor.SQL
                 person == null || person.expiredDate == DateTime.MinValue ? "" : person.expiredDate.ToString(Dates.yyyyMMdd),
                 person?.hometown, person?.fatherName, person?.motherName, person?.partner,
                 person?.count.ToString(), state, personGroup, person?.phone,
-                timeCheckin == DateTime.MinValue ? "" : timeCheckin.ToString("dd/MM/yyyy HH:mm"),
+                timeCheckin == DateTime.MinValue ? "" : timeCheckin.ToString(Dates.ddMMyyyyHHmm),
                 note
             };
         }

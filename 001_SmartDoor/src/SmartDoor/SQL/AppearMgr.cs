@@ -229,8 +229,8 @@ namespace SmartDoor.SQL
             {
                 System.IO.Directory.CreateDirectory("BaoCao");
             }
-            _filePath = "BaoCao\\bao_cao_ngay_" + fromDate.ToString("yyyy-MM-dd");
-            if (fromDate.Date != toDate.Date) _filePath += "__" + toDate.ToString("yyyy-MM-dd");
+            _filePath = "BaoCao\\bao_cao_ngay_" + fromDate.ToString(Dates.yyyyMMdd);
+            if (fromDate.Date != toDate.Date) _filePath += "__" + toDate.ToString(Dates.yyyyMMdd);
             _filePath += ".xlsx";
             if (System.IO.File.Exists(_filePath))
             {
@@ -264,7 +264,7 @@ namespace SmartDoor.SQL
             }
             // "asc" writes rows in query order. Any other value writes them reversed. Both
             // branches start at row 2.
-            if (sort == "asc")
+            if (sort == Sorts.asc)
             {
                 for (int i = 0; i < appears.Count; i++)
                 {

@@ -224,7 +224,7 @@ namespace SmartDoor.SQL
                 state,
                 personGroup,
                 phone,
-                timeCheckin == DateTime.MinValue? "" : timeCheckin.ToString("dd/MM/yyyy HH:mm"),
+                timeCheckin == DateTime.MinValue? "" : timeCheckin.ToString(Dates.ddMMyyyyHHmm),
                 note
             };
 

@@ -186,8 +186,8 @@ namespace SmartDoor.SQL
             {
                 System.IO.Directory.CreateDirectory("BaoCao");
             }
-            _filePath = "BaoCao\\bao_cao_ngay_" + fromDate.ToString("yyyy-MM-dd");
-            if (fromDate.Date != toDate.Date) _filePath += "__" + toDate.ToString("yyyy-MM-dd");
+            _filePath = "BaoCao\\bao_cao_ngay_" + fromDate.ToString(Dates.yyyyMMdd);
+            if (fromDate.Date != toDate.Date) _filePath += "__" + toDate.ToString(Dates.yyyyMMdd);
             _filePath += ".xlsx";
             if (System.IO.File.Exists(_filePath))
             {
@@ -219,7 +219,7 @@ namespace SmartDoor.SQL
             }
             // "asc" keeps query order. Any other value writes rows from last to first, still
             // starting at sheet row 2.
-            if (sort == "asc")
+            if (sort == Sorts.asc)
             {
                 for (int i = 0; i < entries.Count; i++)
                 {

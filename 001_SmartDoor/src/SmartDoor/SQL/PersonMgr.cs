@@ -335,7 +335,7 @@ namespace SmartDoor.SQL
             // The cutoff is a bare date compared as text. With the setting at 30, anything stamped
             // before the day 30 days ago qualifies, while a value on the cutoff day itself sorts
             // after the bare date string and is kept.
-            string dayStr = deleteDay.ToString("yyyy-MM-dd");
+            string dayStr = deleteDay.ToString(Dates.yyyyMMdd);
             // This query does not test isDeleted, so rows already flagged deleted are purged as
             // well.
             string sql = string.Format($"select * from Person where " +
