@@ -129,63 +129,63 @@ namespace SmartDoor
                         continue;
                     }
                     //2. create
-                    var o = SQL.PersonMgr.GetPerson(ms_CCCD);
-                    if (o == null)
+                    var person = SQL.PersonMgr.GetPerson(ms_CCCD);
+                    if (person == null)
                     {
-                        o = new Person();
+                        person = new Person();
                         insertNew = true;
                         DateTime dt;
-                        o.CCCD = ms_CCCD;
-                        o.fullName = ms_name;
-                        o.fullName_ascii = TGMTutil.RemoveVNaccent(ms_name).ToUpper();
-                        o.gender = ms_gioitinh;
+                        person.CCCD = ms_CCCD;
+                        person.fullName = ms_name;
+                        person.fullName_ascii = TGMTutil.RemoveVNaccent(ms_name).ToUpper();
+                        person.gender = ms_gioitinh;
 
                         // A birthday in any other format leaves the field unset instead of failing
                         // the row.
                         if (DateTime.TryParseExact(ms_ngaysinh, Dates.ddMMyyyy, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
                         {
-                            o.birthday = dt;
+                            person.birthday = dt;
                         }
                         
                     }
-                    o.phone = ms_sodienthoai;
-                    o.nation = ms_quoctich;
-                    o.address = ms_diachithuongtru;
-                    o.partner = ms_hovotenchong;
+                    person.phone = ms_sodienthoai;
+                    person.nation = ms_quoctich;
+                    person.address = ms_diachithuongtru;
+                    person.partner = ms_hovotenchong;
                     // An empty issue date, or one in another format, leaves the stored value alone.
                     if (ms_ngaycapcccd != "")
                     {
                         if (DateTime.TryParseExact(ms_ngaycapcccd, Dates.ddMMyyyy, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out DateTime issueDate))
-                            o.issueDate = issueDate;
+                            person.issueDate = issueDate;
                     }
-                    o.issuePlace = ms_noicapcccd;
+                    person.issuePlace = ms_noicapcccd;
                     // Creation time is filled only while it is still DateTime.MinValue, so a
                     // record that already has one keeps it on re-import.
-                    if (o.timeCreate == DateTime.MinValue && ms_ngaytao != "")
+                    if (person.timeCreate == DateTime.MinValue && ms_ngaytao != "")
                     {
                         DateTime.TryParseExact(ms_ngaytao, Dates.ddMMyyyy, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out DateTime timeCreate);
-                        o.timeCreate = timeCreate;
+                        person.timeCreate = timeCreate;
                     }
                     // Groups are matched by name. A missing group is saved before its id is read,
                     // so that id can be copied onto the person.
                     if (ms_personGroup != "")
                     {
-                        o.personGroup=ms_personGroup;
+                        person.personGroup=ms_personGroup;
                         var personGroup = SQL.PersonGroupMgr.FindPersonGroup(ms_personGroup);
                         if (personGroup != null)
                         {
-                            o.personGroup_id = personGroup.id;
+                            person.personGroup_id = personGroup.id;
                         }
                         else
                         {
                             personGroup = new SQL.PersonGroup();
                             personGroup.name = ms_personGroup;
                             personGroup.Save();
-                            o.personGroup_id = personGroup.id;
+                            person.personGroup_id = personGroup.id;
                         }
                         
                     }
-                    o.Save();
+                    person.Save();
                     if (insertNew) countNew++;
                     else countUpdate++;
                     // The lambda reads both counters when it runs on the UI thread, so the label
@@ -215,9 +215,9 @@ namespace SmartDoor
         private void backgroundWorker1_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             circle1.Visible = false;
-            var o = (Tuple<int, int>)e.Result;
-            var countNew = o.Item1;
-            var countUpdate = o.Item2;
+            var counts = (Tuple<int, int>)e.Result;
+            var countNew = counts.Item1;
+            var countUpdate = counts.Item2;
             if(countNew == 0 && countUpdate == 0)
             {
                 MessageBox.Show($"Không import được nhân viên nào", "Thông báo", MessageBoxButtons.OK, MessageBoxIcon.Information);

@@ -189,7 +189,7 @@ namespace SmartDoor
             this.panelColor1.Name = "panelColor1";
             this.panelColor1.Size = new System.Drawing.Size(30, 30);
             this.panelColor1.TabIndex = 70;
-            this.panelColor1.DoubleClick += new System.EventHandler(this.panel1_DoubleClick);
+            this.panelColor1.DoubleClick += new System.EventHandler(this.panelColor1_DoubleClick);
             // 
             // label1
             // 

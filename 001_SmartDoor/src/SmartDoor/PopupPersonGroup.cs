@@ -64,7 +64,7 @@ namespace SmartDoor
 
 
 
-        private void panel1_DoubleClick(object sender, EventArgs e)
+        private void panelColor1_DoubleClick(object sender, EventArgs e)
         {
             using (ColorDialog dialog = new ColorDialog { Color = panelColor1.BackColor })
             {

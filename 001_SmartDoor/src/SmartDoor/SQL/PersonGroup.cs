@@ -189,15 +189,15 @@ namespace SmartDoor.SQL
             Dictionary<string, string> columns = new Dictionary<string, string>();
 
             // Sử dụng Reflection để lấy các trường public của lớp PersonGroup
-            var properties = typeof(PersonGroup).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
-            foreach (var prop in properties)
+            var fields = typeof(PersonGroup).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
+            foreach (var field in fields)
             {
-                if (prop.Name == nameof(id)) continue;
+                if (field.Name == nameof(id)) continue;
                 // Gọi hàm GetSqlType để ánh xạ kiểu dữ liệu
-                string sqlType = WelsaTro.TGMTsqlite.GetSqlType(prop.FieldType, prop.Name);
+                string sqlType = WelsaTro.TGMTsqlite.GetSqlType(field.FieldType, field.Name);
                 // The indexer overwrites any earlier entry under the same key, so a repeated name
                 // can never throw.
-                columns[prop.Name] = sqlType;
+                columns[field.Name] = sqlType;
             }
             return columns;
         }
