@@ -138,7 +138,7 @@ namespace SmartDoor
 
         private void btn_save_Click(object sender, EventArgs e)
         {
-            m_person.phone = txt_phone.Text.ToString();
+            m_person.phone = txt_phone.Text;
             // Index 0 is the placeholder whose id is -1, so choosing it or having nothing selected
             // stores no group and an empty group name.
             m_person.personGroup_id = -1;
@@ -149,7 +149,7 @@ namespace SmartDoor
                 ? ""
                 : cb_group.SelectedItem.ToString();
 
-            m_person.note = txt_note.Text.ToString();
+            m_person.note = txt_note.Text;
             m_person.Save();
 
             Close();

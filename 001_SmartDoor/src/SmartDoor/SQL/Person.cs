@@ -130,13 +130,13 @@ namespace SmartDoor.SQL
             // present but has no $date, "0" is used, which gives the Unix epoch.
             if(obj.TryGetValue("birthday", out JToken st_birthday) && st_birthday != null)
             {
-                this.birthday = ChangeStringToDate(obj?.SelectToken("birthday.$date")?.ToString() ?? "0".ToString());
+                this.birthday = ChangeStringToDate(obj?.SelectToken("birthday.$date")?.ToString() ?? "0");
             }
             this.gender = obj.GetValue("gender")?.ToString() ?? "";
             this.address = obj.GetValue("address")?.ToString() ?? "";
             if(obj.TryGetValue("issuedDate", out JToken st_dateIssue) && st_dateIssue != null)
             {
-                this.issueDate = ChangeStringToDate(obj?.SelectToken("issuedDate.$date")?.ToString() ?? "0".ToString());
+                this.issueDate = ChangeStringToDate(obj?.SelectToken("issuedDate.$date")?.ToString() ?? "0");
             }
             this.personGroup = obj.GetValue("groupName")?.ToString() ?? "";
         }

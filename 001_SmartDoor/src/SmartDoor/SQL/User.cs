@@ -88,7 +88,7 @@ namespace SmartDoor.SQL
             string sql = $"INSERT INTO User(email, fullName, phone, timeCreate, timeUpdate, password, level, status) VALUES('{SqlText.Escape(Email)}','{SqlText.Escape(FullName)}','{SqlText.Escape(Phone)}','{TimeCreate.ToString("yyyy-MM-dd HH:mm:ss")}','{TimeUpdate.ToString("yyyy-MM-dd HH:mm:ss")}','{SqlText.Escape(Password)}','{SqlText.Escape(Level)}','{SqlText.Escape(Status)}')";
             int ret = TGMTsqlite.GetInstance().ExecuteNonQuery(sql);
 
-            return ret == 1 ? true : false;
+            return ret == 1;
         }
         /// <summary>
         /// Stamps TimeUpdate with now, then rewrites every stored column except timeCreate on the

@@ -18,7 +18,7 @@ namespace SmartDoor.SQL
         public static string FormatUser(string user)
         {
             user = user.Replace(" ", "");
-            return user; ;
+            return user;
         }
         /// <summary>
         /// Leaves out rows flagged IsDeleted, and when search is not empty it also filters on the
@@ -38,13 +38,11 @@ namespace SmartDoor.SQL
 
             DataTable dt = ds.Tables[0];
             if (dt.Rows.Count == 0) return users;
-            int idx = 1;
             foreach (DataRow row in dt.Rows)
             {
                 User user = new User(row);
                 
                 users.Add(user);
-                idx++;
             }
 
 
