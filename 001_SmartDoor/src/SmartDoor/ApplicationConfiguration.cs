@@ -1,6 +1,6 @@
 /*
- * Turns on visual styles, GDI text rendering and system-aware DPI; Program.Main calls this before
- * it creates the first form.
+ * Turns on visual styles and GDI text rendering; Program.Main calls this before it creates the
+ * first form.
  */
 namespace SmartDoor {
     using System.Windows.Forms;
