@@ -28,8 +28,9 @@ namespace CameraWall
         private unsafe void* m_handle;
 
         /// <summary>
-        /// Lock object guarding m_handle for every handle-using call. Monitor locks are reentrant, so ClearCellOverlays and ClearCameraOverlays can hold it
-        /// while calling methods that take it again.
+        /// Lock object guarding m_handle for every handle-using call. Monitor locks are reentrant,
+        /// so ClearCellOverlays and ClearCameraOverlays can hold it while calling methods that take
+        /// it again.
         /// </summary>
         private object m_handleSync;
 
@@ -586,8 +587,8 @@ namespace CameraWall
                 {
                     return false;
                 }
-                // Thickness is clamped with NativeVideoWall.ClampRoiThickness before it goes to native
-                // code.
+                // Thickness is clamped with NativeVideoWall.ClampRoiThickness before it goes to
+                // native code.
                 thickness = NativeVideoWall.ClampRoiThickness(thickness);
                 // In an unchecked context, (uint)argb keeps the same 32 bits, so an opaque color
                 // whose int value is negative passes through unchanged.
